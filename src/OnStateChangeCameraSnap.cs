@@ -1,0 +1,32 @@
+using System.Collections;
+using UnityEngine;
+
+public class OnStateChangeCameraSnap : MonoBehaviour {
+  public MeowCats_ralledor.SmoothFollow smoothFollow;
+
+  private void OnEnable() {
+    C_HomeState.OnHomeStateChanged += Snap;
+  }
+
+  private void OnDisable() {
+    C_HomeState.OnHomeStateChanged -= Snap;
+  }
+
+  /// <summary>
+  /// Enabling the follow for one frame jumps the camera into place, then hands control back;
+  /// leaving default state cancels a pending snap.
+  /// </summary>
+  private void Snap(C_HomeState.HomeState _state) {
+    if (_state == C_HomeState.HomeState.DEFAULT) {
+      StartCoroutine(SnapCoroutine());
+    } else {
+      StopAllCoroutines();
+    }
+  }
+
+  private IEnumerator SnapCoroutine() {
+    smoothFollow.enabled = true;
+    yield return new WaitForEndOfFrame();
+    smoothFollow.enabled = false;
+  }
+}

@@ -1,0 +1,44 @@
+namespace UnityEngine.UI
+{
+    /// <summary>
+    /// Each setter returns true only when the value changed and was assigned, so callers can skip
+    /// redundant dirty marking.
+    /// </summary>
+    internal static class SetPropertyUtility
+    {
+        public static bool SetColor(ref Color currentValue, Color newValue)
+        {
+            // Channels are compared exactly, with no tolerance.
+            if (currentValue.r == newValue.r && currentValue.g == newValue.g && currentValue.b == newValue.b && currentValue.a == newValue.a)
+            {
+                return false;
+            }
+
+            currentValue = newValue;
+            return true;
+        }
+
+        public static bool SetStruct<T>(ref T currentValue, T newValue) where T : struct
+        {
+            if (currentValue.Equals(newValue))
+            {
+                return false;
+            }
+
+            currentValue = newValue;
+            return true;
+        }
+
+        public static bool SetClass<T>(ref T currentValue, T newValue) where T : class
+        {
+            // Both null counts as unchanged; otherwise the current value's Equals decides.
+            if ((currentValue == null && newValue == null) || (currentValue != null && currentValue.Equals(newValue)))
+            {
+                return false;
+            }
+
+            currentValue = newValue;
+            return true;
+        }
+    }
+}
