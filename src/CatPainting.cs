@@ -42,6 +42,7 @@ public class CatPainting : MonoBehaviour
     private void Awake()
     {
         if (!Instance) { Instance = this; }
+        C_HomeState.OnHomeStateChanged += CheckIfPaintingComplete;
 
         currentLevel = LevelProgress.Instance.currentLevel;
         currentProgress = PlayerPrefs.GetInt("CURRENT_PAINTING_PROGRESS", 0);

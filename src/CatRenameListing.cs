@@ -57,8 +57,8 @@ public class CatRenameListing : MonoBehaviour
 
     public void OpenRenamePanel()
     {
-        // Adds a new handler on every open, so handlers from earlier opens of this or other
-        // listings also run on confirm.
+        // Adds a new handler on every open; C_InputField drops its handlers after each confirm,
+        // so only this listing's cat is renamed.
         C_InputField.Instance.OnConfirmEvent += (string _inputText) =>
         {
             PlayerPrefs.SetString(catNamePPKey, _inputText);

@@ -65,6 +65,7 @@ public class CatRescue : MonoBehaviour
     }
     private void Start()
     {
+        C_HomeState.OnHomeStateChanged += CheckIfRescueComplete;
         // Only the intro cutscenes for cat indices 0 to 2 open the event view when they end, so
         // the first button press per cat reaches Show through this handler.
         C_CutScene.OnCutSceneEnded += _cutSceneId =>
@@ -308,7 +309,7 @@ public class CatRescue : MonoBehaviour
     }
     private void CheckIfRescueComplete(C_HomeState.HomeState _homeState)
     {
-        if (_homeState == C_HomeState.HomeState.SHOW_SCRATCH_READY)
+        if (_homeState == C_HomeState.HomeState.Home)
         {
             if (IsRescueComplete())
             {                

@@ -127,7 +127,7 @@ public class CatsMovementController : MonoBehaviour
     {
         switch (_homeState)
         {
-            case C_HomeState.HomeState.InGame:
+            case C_HomeState.HomeState.Home:
                 runTimer = true;
                 break;
             case C_HomeState.HomeState.Standby:

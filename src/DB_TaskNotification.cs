@@ -123,7 +123,7 @@ public class DB_TaskNotification : MonoBehaviour
                 passId.Add(notification.taskId);
             }
 
-            if (notification.condition == D_TaskNotification.Condition.On_Dialogue)
+            if (notification.condition == D_TaskNotification.Condition.Dialogue)
             {
                 if (string.IsNullOrEmpty(notification.dialogueId))
                 {

@@ -17,7 +17,7 @@ public class OnStateChangeCameraSnap : MonoBehaviour {
   /// leaving default state cancels a pending snap.
   /// </summary>
   private void Snap(C_HomeState.HomeState _state) {
-    if (_state == C_HomeState.HomeState.DEFAULT) {
+    if (_state == C_HomeState.HomeState.Home) {
       StartCoroutine(SnapCoroutine());
     } else {
       StopAllCoroutines();

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine's UIVertex: one vertex of a UI graphic's mesh.
+namespace UnityEngine
+{
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Color32 color;
+    }
+}

@@ -1,0 +1,43 @@
+using Xunit;
+
+public class TitleTests
+{
+    [Fact]
+    public void FirstLaunchPlaysBothVideosThenPlayOpensTheGame()
+    {
+        Game g = new Game();
+        string title = g.Run("wait 5", "show");
+        Assert.Contains("[video] splash", g.Output);
+        Assert.Contains("[video] intro", title);
+        Assert.Contains("[sound] title music", title);
+        Assert.Contains("[button] Facebook", title);
+        Assert.Contains("[button] Play", title);
+        string game = g.Run("click Play", "wait 2", "show");
+        Assert.Contains("[text] Canvas/Stars: 0", game);
+        Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("INTRO_WATCHED"));
+    }
+
+    [Fact]
+    public void TheIntroPlaysOnlyUntilWatched()
+    {
+        Game g = new Game("INTRO_WATCHED", 1);
+        Assert.DoesNotContain("[video] intro", g.Run("wait 2", "show"));
+        Assert.Contains("[button] Play", g.Output);
+    }
+
+    [Fact]
+    public void AChangedWipeIndexWipesTheSave()
+    {
+        Game g = new Game("WIPE_INDEX", 3, "INTRO_WATCHED", 1, "Stars", 7);
+        Assert.Contains("[video] intro", g.Run("wait 1"));
+        Assert.False(UnityEngine.PlayerPrefs.HasKey("Stars"));
+    }
+
+    [Fact]
+    public void TheFacebookButtonGoesOnceLoggedIn()
+    {
+        Game g = new Game("INTRO_WATCHED", 1);
+        g.Run("wait 1", "click Facebook");
+        Assert.DoesNotContain("[button] Facebook", g.Run("show"));
+    }
+}
