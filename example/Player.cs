@@ -29,6 +29,7 @@ public class Player
             case "pinch": Pinch(Number(words[1])); break;
             case "type": Type(words[1], string.Join(" ", words.Skip(2))); break;
             case "wait": Runtime.RunFor(Number(words[1])); break;
+            case "where": Where(rest); break;
             case "win": SessionAssistant.main.Win(int.Parse(words[1])); Runtime.Step(); break;
             case "lose": SessionAssistant.main.Lose(); Runtime.Step(); break;
             default: Runtime.Print("unknown command: " + words[0]); break;
@@ -39,17 +40,30 @@ public class Player
 
     static void Show()
     {
-        foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable))
+        foreach (Button b in UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.interactable && b.enabled))
             Runtime.Print("[button] " + b.name);
         foreach (Text t in UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)))
             Runtime.Print("[text] " + Runtime.PathOf(t.transform) + ": " + Runtime.StripTags(t.text));
         foreach (TMPro.TextMeshProUGUI t in UnityEngine.Object.FindObjectsOfType<TMPro.TextMeshProUGUI>().Where(t => t.enabled && !string.IsNullOrEmpty(t.text)))
             Runtime.Print("[text] " + Runtime.PathOf(t.transform) + ": " + Runtime.StripTags(t.text));
+        foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>().Where(i => i.enabled && i.sprite != null))
+            Runtime.Print("[image] " + Runtime.PathOf(i.transform) + ": " + i.sprite.name);
+        Camera cam = CameraHolder.Instance ? CameraHolder.Instance.townCamera : null;
+        if (cam) Runtime.Print("[camera] " + cam.transform.position + (cam.orthographic ? " size " + cam.orthographicSize.ToString("F1") : " fov " + cam.fieldOfView.ToString("F1")));
+    }
+
+    /// <summary>Where each object of that name is in the world, or that it is hidden.</summary>
+    static void Where(string name)
+    {
+        GameObject[] found = Runtime.AllObjects().Where(g => g.name == name).ToArray();
+        if (found.Length == 0) Runtime.Print("no object " + name);
+        foreach (GameObject g in found)
+            Runtime.Print("[where] " + Runtime.PathOf(g.transform) + ": " + (g.activeInHierarchy ? g.transform.position.ToString() : "hidden"));
     }
 
     static void Click(string name)
     {
-        Button b = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(x => x.name == name && x.interactable);
+        Button b = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(x => x.name == name && x.interactable && x.enabled);
         if (b == null) { Runtime.Print("no button " + name); return; }
         b.onClick.Invoke();
         Runtime.Step();

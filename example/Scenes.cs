@@ -24,7 +24,7 @@ public static partial class Scenes
         GameObject audio = Kit.Obj("S_Audio");
         Kit.Add<S_Audio>(audio, "music", Kit.Add<AudioSource>(Kit.Obj("Music", audio)), "sfx", Kit.Add<AudioSource>(Kit.Obj("Sfx", audio)),
             "musicVolume", 1f, "sfxVolume", 1f);
-        Kit.Add<S_Facebook>(Kit.Obj("S_Facebook"));
+        S_Facebook fb = Kit.Add<S_Facebook>(Kit.Obj("S_Facebook"));
 
         GameObject loadingScreen = Kit.Obj("LoadingScreen", ui, false);
         SceneLoader loader = Kit.Add<SceneLoader>(Kit.Obj("SceneLoader"), "loadingScreen", loadingScreen,
@@ -44,6 +44,10 @@ public static partial class Scenes
             "videoPlayerRawImage", Kit.Add<RawImage>(Kit.Obj("IntroImage", intro)), "menuBackground", menu, "facebookButton", facebook,
             "starbust", Kit.Add<ParticleSystem>(Kit.Obj("Starburst", menu)), "bgm", Kit.Add<AudioSource>(Kit.Obj("Bgm"), "clip", Kit.Asset<AudioClip>("title music")));
         Kit.Button("Play", menu.transform, loader.LoadScene);
+        fb.OnFacebookLoggedOut += () => facebook.SetActive(true);
+        Kit.Button("LogOut", menu.transform, fb.LogoutFacebook);
+        Kit.Button("Share", menu.transform).onClick.AddListener(() => fb.ShareThroughTimeline());
+        Kit.Button("Invite", menu.transform, fb.ShareThroughNotification);
         Kit.Finish();
     }
     #endregion
@@ -64,6 +68,7 @@ public static partial class Scenes
         Kit.Add<UiCurrencyStar>(Kit.Obj("StarCounter", canvas), "starDisplay", Kit.Text("Stars", canvas));
         Kit.Add<ItemCounter>(Kit.Obj("Coins", canvas), "itemID", ItemID.coin);
 
+        LevelsFirst();
         HomeStory();
         HomeLife();
         Shops();

@@ -98,7 +98,7 @@ public class CatPainting : MonoBehaviour
         string endDateString = PlayerPrefs.GetString("CATPAINT_ENDDATE", "0");
 
         // The event stops for good once every portrait in catPotraits has been completed.
-        if (currentLevel >= requiredLevel && currentProgress < 12 && potraitIndex < catPotraits.Length)
+        if (currentLevel >= requiredLevel && potraitIndex < catPotraits.Length)
         {
             if (endDateString == "0")
             {

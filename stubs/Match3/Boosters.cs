@@ -30,6 +30,20 @@ public abstract class IMultipleUseBooster : IBooster
 {
 }
 
+// A booster used on a chip the player taps (a hammer). The stand-in has no board: picked, it waits until cancelled.
+public class TapBooster : IMultipleUseBooster
+{
+    public override string FirstMessage()
+    {
+        return LocalizationAssistant.main[FirstMessageLocalizedKey()];
+    }
+
+    public override IEnumerator Logic()
+    {
+        yield break;
+    }
+}
+
 public interface ILevelRuleExclusive
 {
     bool IsCompatibleWith(string _rule);

@@ -1,5 +1,6 @@
 // Stand-in for the Facebook SDK (Facebook.Unity): Init succeeds, log-in grants the asked permissions to a
-// local user, and share and app request answer their callbacks with a success result. Nothing goes online.
+// local user, and share and app request print the dialog they would open, then answer their callbacks with a
+// success result. Nothing goes online.
 using System;
 using System.Collections.Generic;
 
@@ -42,10 +43,18 @@ namespace Facebook.Unity
         public static void LogOut() => AccessToken.CurrentAccessToken = null;
 
         public static void ShareLink(Uri contentURL, string contentTitle, string contentDescription, Uri photoURL,
-            Action<IShareResult> callback) => callback(new Result());
+            Action<IShareResult> callback)
+        {
+            UnityEngine.Runtime.Print("[facebook] share " + contentURL + ": " + contentDescription);
+            callback(new Result());
+        }
 
         public static void AppRequest(string message, IEnumerable<string> to, IEnumerable<object> filters,
             IEnumerable<string> excludeIds, int? maxRecipients, string data, string title,
-            Action<IAppRequestResult> callback) => callback?.Invoke(new Result());
+            Action<IAppRequestResult> callback)
+        {
+            UnityEngine.Runtime.Print("[facebook] app request " + title + ": " + message);
+            callback?.Invoke(new Result());
+        }
     }
 }
