@@ -91,6 +91,7 @@ public static partial class Scenes
         Kit.Add<Animator>(boosterUI);
         Kit.Add<BoosterUI>(boosterUI, "cancelButton", Kit.Button("CancelBooster", boosterUI.transform));
         Kit.Make<FieldArea>(level.transform);
+        Kit.Button("FieldStore", level.transform, Object.FindObjectOfType<FieldIapStore>().OpenFieldStore);
         #endregion
 
         #region Field bars and flying icons

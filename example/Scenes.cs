@@ -22,7 +22,8 @@ public static partial class Scenes
         Transform ui = Kit.Obj("Canvas").transform;
 
         GameObject audio = Kit.Obj("S_Audio");
-        Kit.Add<S_Audio>(audio, "music", Kit.Add<AudioSource>(Kit.Obj("Music", audio)), "sfx", Kit.Add<AudioSource>(Kit.Obj("Sfx", audio)),
+        AudioSource music = Kit.Add<AudioSource>(Kit.Obj("Music", audio), "clip", Kit.Asset<AudioClip>("title music"));
+        Kit.Add<S_Audio>(audio, "music", music, "sfx", Kit.Add<AudioSource>(Kit.Obj("Sfx", audio)),
             "musicVolume", 1f, "sfxVolume", 1f);
         S_Facebook fb = Kit.Add<S_Facebook>(Kit.Obj("S_Facebook"));
 
@@ -42,7 +43,7 @@ public static partial class Scenes
         Kit.Add<CutSceneController>(Kit.Obj("CutSceneController"),
             "videoPlayer", Kit.Add<VideoPlayer>(intro, "clip", Kit.Asset<VideoClip>("intro")), "videoPlayerObj", intro,
             "videoPlayerRawImage", Kit.Add<RawImage>(Kit.Obj("IntroImage", intro)), "menuBackground", menu, "facebookButton", facebook,
-            "starbust", Kit.Add<ParticleSystem>(Kit.Obj("Starburst", menu)), "bgm", Kit.Add<AudioSource>(Kit.Obj("Bgm"), "clip", Kit.Asset<AudioClip>("title music")));
+            "starbust", Kit.Add<ParticleSystem>(Kit.Obj("Starburst", menu)), "bgm", music);
         Kit.Button("Play", menu.transform, loader.LoadScene);
         fb.OnFacebookLoggedOut += () => facebook.SetActive(true);
         Kit.Button("LogOut", menu.transform, fb.LogoutFacebook);

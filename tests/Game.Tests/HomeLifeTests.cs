@@ -259,8 +259,9 @@ public class HomeLifeTests
     [Fact]
     public void SAudioMutesOnlyOnASavedOne()
     {
-        new Game("MUSIC_MUTE", 1, "SOUND_MUTE", 2);
+        Game g = new Game("MUSIC_MUTE", 1, "SOUND_MUTE", 2, "INTRO_WATCHED", 1);
         Assert.Equal((true, false), (Obj("Music").GetComponent<AudioSource>().mute, Obj("Sfx").GetComponent<AudioSource>().mute));
+        Assert.DoesNotContain("[sound] title music", g.Run("wait 2"));
     }
 
     // Red to black over a 100 x 100 quad: vertical is red at the top (the offset lowers it), horizontal red on the left.
@@ -289,6 +290,21 @@ public class HomeLifeTests
         Assert.Equal((new Vector3(-48, -50, 0), (byte)255), (mesh[0].position, mesh[0].color.b));   // the first ring, to the right
         Assert.Equal(new Vector3(-50, -52, 0), mesh[18].position);                                   // the last, below
         Assert.Equal((new Vector3(-50, -50, 0), (byte)255), (mesh[24].position, mesh[24].color.r)); // the original, last
+    }
+
+    // The comment's example: an 800 x 600 parent and a 1920 x 1080 texture give 800 x 450; turned a quarter, 600 x 338.
+    [Theory]
+    [InlineData(0f, 800f, 450f)]
+    [InlineData(90f, 600f, 337.5f)]
+    public void ARawImageFitsItsParentKeepingTheTextureAspect(float turn, float width, float height)
+    {
+        new Game();
+        RectTransform parent = new GameObject("Parent").AddComponent<RectTransform>();
+        parent.sizeDelta = new Vector2(800, 600);
+        RawImage image = new GameObject("Video").AddComponent<RawImage>();
+        image.transform.SetParent(parent);
+        (image.texture, image.transform.eulerAngles) = (new Texture2D(1920, 1080), new Vector3(0, 0, turn));
+        Assert.Equal(new Vector2(width, height), image.SizeToParent());
     }
 
     static Image Graphic()

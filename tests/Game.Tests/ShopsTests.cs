@@ -134,6 +134,18 @@ public class ShopsTests
     }
 
     [Fact]
+    public void InALevelAPaidPackFliesToTheFieldCoinBarAndTheFieldStoreCloses()
+    {
+        Game g = Home();
+        g.Run("click Play", "wait 1", "click StartLevel", "click FieldStore");
+        UnityPurchasing.PayNextPurchaseForTest();
+        g.Run("click neko3_starterpack", "wait 2");
+        Assert.Contains("[text] Canvas/FieldCoinBar/FieldCoins: 1500", g.Output);
+        Assert.False(Active("Canvas/FieldCoinStore"));
+        Assert.Empty(Runtime.Errors);
+    }
+
+    [Fact]
     public void ARewardedAdGrants400CoinsAndAnInterstitialShowsOnceLoaded()
     {
         Game g = Home();

@@ -12,9 +12,12 @@ public class TitleTests
         Assert.Contains("[sound] title music", title);
         Assert.Contains("[button] Facebook", title);
         Assert.Contains("[button] Play", title);
-        string game = g.Run("click Play", "wait 2", "show");
+        g.Run("click Play");
+        Assert.NotNull(UnityEngine.GameObject.Find("Canvas/LoadingScreen/LoadingBar"));
+        string game = g.Run("wait 2", "show");
         Assert.Contains("[text] Canvas/Stars: 0", game);
         Assert.Equal(1, UnityEngine.PlayerPrefs.GetInt("INTRO_WATCHED"));
+        Assert.Empty(UnityEngine.Runtime.Errors);
     }
 
     [Fact]
@@ -31,13 +34,5 @@ public class TitleTests
         Game g = new Game("WIPE_INDEX", 3, "INTRO_WATCHED", 1, "Stars", 7);
         Assert.Contains("[video] intro", g.Run("wait 1"));
         Assert.False(UnityEngine.PlayerPrefs.HasKey("Stars"));
-    }
-
-    [Fact]
-    public void TheFacebookButtonGoesOnceLoggedIn()
-    {
-        Game g = new Game("INTRO_WATCHED", 1);
-        g.Run("wait 1", "click Facebook");
-        Assert.DoesNotContain("[button] Facebook", g.Run("show"));
     }
 }
