@@ -30,8 +30,8 @@ public class Player
             case "type": Type(words[1], string.Join(" ", words.Skip(2))); break;
             case "wait": Runtime.RunFor(Number(words[1])); break;
             case "where": Where(rest); break;
-            case "win": SessionAssistant.main.Win(int.Parse(words[1])); Runtime.Step(); break;
-            case "lose": SessionAssistant.main.Lose(); Runtime.Step(); break;
+            case "win": Runtime.Guard(() => SessionAssistant.main.Win(int.Parse(words[1]))); Runtime.Step(); break;
+            case "lose": Runtime.Guard(SessionAssistant.main.Lose); Runtime.Step(); break;
             default: Runtime.Print("unknown command: " + words[0]); break;
         }
     }
@@ -65,7 +65,7 @@ public class Player
     {
         Button b = UnityEngine.Object.FindObjectsOfType<Button>().LastOrDefault(x => x.name == name && x.interactable && x.enabled);
         if (b == null) { Runtime.Print("no button " + name); return; }
-        b.onClick.Invoke();
+        Runtime.Guard(b.onClick.Invoke);
         Runtime.Step();
     }
 

@@ -13,6 +13,12 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant>
     public BoosterButton currentMBooster;
     public List<BoosterButton> currentMBoosters = new List<BoosterButton>();
 
+    // The engine opens on the home view.
+    void Start()
+    {
+        C_HomeState.ChangeHomeState(C_HomeState.HomeState.Home);
+    }
+
     public void ShowView(CPanel _view)
     {
         homeView.SetVisible(false);

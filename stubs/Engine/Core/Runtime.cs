@@ -113,7 +113,7 @@ namespace UnityEngine
         internal static void Schedule(float delay, Action action, bool scaled, MonoBehaviour owner = null, string method = null) =>
             timers.Add(new Timer { at = (scaled ? Time.time : Time.unscaledTime) + delay, scaled = scaled, action = action, owner = owner, method = method });
 
-        static void Guard(Action a)
+        public static void Guard(Action a)
         {
             try { a(); }
             catch (Exception e) { Report(e); }
