@@ -13,7 +13,6 @@ namespace UnityEngine
         static int nextId;
         readonly int id = ++nextId;
         public virtual string name { get; set; } = "";
-        public HideFlags hideFlags { get; set; }
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
         public static bool operator ==(Object a, Object b) => IsNull(a) || IsNull(b) ? IsNull(a) && IsNull(b) : ReferenceEquals(a, b);
@@ -21,7 +20,6 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !IsNull(o);
         public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
         public override int GetHashCode() => id;
-        public int GetInstanceID() => id;
         public override string ToString() => name;
         internal Object CloneAsset() { Object o = (Object)MemberwiseClone(); return o; }
 
@@ -32,28 +30,19 @@ namespace UnityEngine
             if (t <= 0) Runtime.destroyQueue.Add(obj);
             else Runtime.Schedule(t, () => Runtime.destroyQueue.Add(obj), false);
         }
-        public static void DestroyImmediate(Object obj) => Runtime.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object obj)
         {
             GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
             if (go != null) go.transform.root.gameObject.dontDestroy = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Runtime.Clone(original, null, null, null);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Runtime.Clone(original, parent, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Runtime.Clone(original, parent, null, null);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Runtime.Clone(original, null, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Runtime.Clone(original, parent, position, rotation);
-        public static Object Instantiate(Object original) => Runtime.Clone(original, null, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Runtime.Clone(original, null, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Runtime.Clone(original, null);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Runtime.Clone(original, parent);
 
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Runtime.AllComponents().Where(c => c.gameObject.activeInHierarchy).OfType<T>()
             .Concat(Runtime.objects.Where(g => g.activeInHierarchy).OfType<T>()).ToArray();
-        public static Object FindObjectOfType(Type type) => Runtime.AllComponents().FirstOrDefault(c => type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy);
     }
-
-    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 52 }
 
     public sealed class GameObject : Object
     {
@@ -66,10 +55,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
         internal GameObject(string name, bool rect)
         {
             this.name = name;
@@ -92,8 +77,6 @@ namespace UnityEngine
             if (was != activeInHierarchy) Runtime.ActiveChanged(this, value);
         }
 
-        public bool CompareTag(string t) => tag == t;
-
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
         public Component AddComponent(Type type)
         {
@@ -107,8 +90,7 @@ namespace UnityEngine
                 return rt;
             }
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = (Component)Activator.CreateInstance(type, true);
             c.gameObject = this;
             components.Add(c);
@@ -119,7 +101,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
-        public bool TryGetComponent<T>(out T c) { c = GetComponent<T>(); return c != null; }
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Runtime.Descendants(this, includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray();
@@ -133,9 +114,6 @@ namespace UnityEngine
             return default;
         }
 
-        public void SendMessage(string method) => Runtime.Send(this, method);
-        public void SendMessage(string method, object arg) => Runtime.Send(this, method, arg);
-
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))
@@ -147,9 +125,6 @@ namespace UnityEngine
             }
             return Runtime.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Runtime.objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
     }
 
     public class Component : Object
@@ -158,16 +133,12 @@ namespace UnityEngine
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject?.transform;
         public override string name { get => gameObject?.name; set { if (gameObject != null) gameObject.name = value; } }
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
+        public string tag { set => gameObject.tag = value; }
         public bool CompareTag(string t) => gameObject.tag == t;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-        public bool TryGetComponent<T>(out T c) => gameObject.TryGetComponent(out c);
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-        public void SendMessage(string method) => gameObject.SendMessage(method);
     }
 
     public class Behaviour : Component
@@ -195,16 +166,8 @@ namespace UnityEngine
             if (destroyed || routine == null) return null;
             return Runtime.StartCoroutine(this, routine);
         }
-        public Coroutine StartCoroutine(string method) => StartCoroutine((IEnumerator)Runtime.Call(this, method));
         public void StopCoroutine(Coroutine c) { if (c != null) c.stopped = true; }
-        public void StopCoroutine(IEnumerator routine) => Runtime.coroutines.Where(c => c.routine == routine || c.stack.Contains(routine)).ToList().ForEach(c => c.stopped = true);
-        public void StopCoroutine(string method) => Runtime.coroutines.Where(c => c.owner == this && c.method == method).ToList().ForEach(c => c.stopped = true);
         public void StopAllCoroutines() => Runtime.StopCoroutines(this);
-        public void Invoke(string method, float delay) => Runtime.Schedule(delay, () => Runtime.Call(this, method), true, this, method);
-        public void InvokeRepeating(string method, float delay, float rate) => Runtime.Schedule(delay, () => { Runtime.Call(this, method); InvokeRepeating(method, rate, rate); }, true, this, method);
-        public void CancelInvoke() => Runtime.timers.RemoveAll(t => t.owner == this);
-        public void CancelInvoke(string method) => Runtime.timers.RemoveAll(t => t.owner == this && t.method == method);
-        public bool IsInvoking(string method) => Runtime.timers.Any(t => t.owner == this && t.method == method);
-        public static void print(object message) => Debug.Log(message);
+        public void Invoke(string method, float delay) => Runtime.Schedule(delay, () => Runtime.Call(this, method), true, this);
     }
 }

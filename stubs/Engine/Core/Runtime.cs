@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -28,10 +27,9 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
         static bool holdAwake;
-        static string sceneToLoad;
         internal static string activeScene = "";
 
-        internal class Timer { public float at; public bool scaled; public Action action; public MonoBehaviour owner; public string method; }
+        internal class Timer { public float at; public bool scaled; public Action action; public MonoBehaviour owner; }
 
         #region Output
         public static void Print(string line) => Out.WriteLine(line);
@@ -41,7 +39,6 @@ namespace UnityEngine
 
         #region Scenes
         public static void RegisterScene(string name, Action build) { scenes[name] = build; if (!sceneOrder.Contains(name)) sceneOrder.Add(name); }
-        internal static void RequestScene(string name) => sceneToLoad = name;
 
         public static void LoadScene(string name)
         {
@@ -53,7 +50,6 @@ namespace UnityEngine
             List<Component> created = pending.ToList();
             pending.Clear();
             foreach (Component c in created) if (!c.destroyed && c.gameObject.activeInHierarchy) Activate(c);
-            SceneManager.RaiseLoaded(name);
         }
 
         /// <summary>Destroys everything and clears the engine's state (between tests).</summary>
@@ -62,7 +58,7 @@ namespace UnityEngine
             foreach (GameObject root in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(root);
             objects.Clear(); components.Clear(); coroutines.Clear(); timers.Clear(); destroyQueue.Clear(); loads.Clear(); nextFrame.Clear();
             pending.Clear(); touching.Clear(); Errors.Clear();
-            sceneToLoad = null; activeScene = "";
+            activeScene = "";
             Time.Reset();
             Input.touches = new Touch[0];
             PlayerPrefs.DeleteAll();
@@ -81,7 +77,6 @@ namespace UnityEngine
         public static void Step()
         {
             Time.Advance(FrameTime);
-            if (sceneToLoad != null) { string s = sceneToLoad; sceneToLoad = null; LoadScene(s); }
             List<Action> actions = nextFrame.ToList();
             nextFrame.Clear();
             foreach (Action a in actions) Guard(a);
@@ -110,8 +105,8 @@ namespace UnityEngine
 
         static bool Eligible(Behaviour b) => !b.destroyed && b.awoken && b.enabledValue && b.gameObject.activeInHierarchy;
 
-        internal static void Schedule(float delay, Action action, bool scaled, MonoBehaviour owner = null, string method = null) =>
-            timers.Add(new Timer { at = (scaled ? Time.time : Time.unscaledTime) + delay, scaled = scaled, action = action, owner = owner, method = method });
+        internal static void Schedule(float delay, Action action, bool scaled, MonoBehaviour owner = null) =>
+            timers.Add(new Timer { at = (scaled ? Time.time : Time.unscaledTime) + delay, scaled = scaled, action = action, owner = owner });
 
         public static void Guard(Action a)
         {
@@ -243,7 +238,7 @@ namespace UnityEngine
         #region Coroutines
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine c = new Coroutine { owner = owner, routine = routine };
+            Coroutine c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Advance(c);
@@ -261,12 +256,9 @@ namespace UnityEngine
             {
                 case null: return true;
                 case WaitForSeconds w: return Time.time >= c.resumeAt - 1e-4f;
-                case WaitForSecondsRealtime w: return Time.unscaledTime >= c.resumeAt - 1e-4f;
                 case WaitUntil w: return w.predicate();
-                case WaitWhile w: return !w.predicate();
                 case Coroutine inner: return inner.done || inner.stopped;
                 case AsyncOperation op: return op.isDone;
-                case CustomYieldInstruction y: return !y.keepWaiting;
                 default: return true;
             }
         }
@@ -292,8 +284,7 @@ namespace UnityEngine
                 if (y is IEnumerator nested) { c.stack.Push(nested); continue; }
                 c.wait = y;
                 if (y is WaitForSeconds ws) c.resumeAt = Time.time + ws.seconds;
-                if (y is WaitForSecondsRealtime wr) c.resumeAt = Time.unscaledTime + wr.seconds;
-                if (Ready(c) && !(y is WaitForEndOfFrame) && (y is Coroutine || y is WaitUntil || y is WaitWhile || y is AsyncOperation || y is CustomYieldInstruction) && y != null) continue;
+                if (Ready(c) && !(y is WaitForEndOfFrame) && (y is Coroutine || y is WaitUntil || y is AsyncOperation) && y != null) continue;
                 return;
             }
             coroutines.Remove(c);
@@ -333,7 +324,7 @@ namespace UnityEngine
             }
         }
 
-        internal static Object Clone(Object original, Transform parent, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent)
         {
             GameObject source = original as GameObject ?? (original as Component)?.gameObject;
             if (source == null) return original.CloneAsset();
@@ -350,8 +341,6 @@ namespace UnityEngine
                 if (from is Behaviour fb) ((Behaviour)to).enabledValue = fb.enabledValue;
             }
             if (parent != null) copy.transform.SetParent(parent, false);
-            if (position.HasValue) copy.transform.position = position.Value;
-            if (rotation.HasValue) copy.transform.rotation = rotation.Value;
             foreach ((Component from, Component to) in pairs) Created(to);
             return (Object)map[original];
         }
@@ -434,13 +423,11 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object wait;
         internal float resumeAt;
         internal int lastFrame;
         internal bool done, stopped;
-        internal string method;
     }
 
     public sealed class WaitForSeconds : YieldInstruction
@@ -449,28 +436,11 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class WaitForSecondsRealtime
-    {
-        internal readonly float seconds;
-        public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; }
-    }
-
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class WaitUntil
     {
         internal readonly Func<bool> predicate;
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-    }
-
-    public sealed class WaitWhile
-    {
-        internal readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-    }
-
-    public abstract class CustomYieldInstruction
-    {
-        public abstract bool keepWaiting { get; }
     }
 }

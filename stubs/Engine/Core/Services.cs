@@ -12,14 +12,12 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; private set; }
-        internal static void Advance(float dt) { frameCount++; unscaledDeltaTime = dt; deltaTime = dt * timeScale; time += deltaTime; unscaledTime += dt; }
-        internal static void Reset() { deltaTime = unscaledDeltaTime = time = unscaledTime = 0; timeScale = 1; frameCount = 0; }
+        internal static void Advance(float dt) { frameCount++; deltaTime = dt * timeScale; time += deltaTime; unscaledTime += dt; }
+        internal static void Reset() { deltaTime = time = unscaledTime = 0; timeScale = 1; frameCount = 0; }
     }
 
     public static class Debug
@@ -42,7 +40,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => values[key] = value;
         public static void SetString(string key, string value) => values[key] = value;
         public static bool HasKey(string key) => values.ContainsKey(key);
-        public static void DeleteKey(string key) => values.Remove(key);
         public static void DeleteAll() => values.Clear();
         public static void Save() { }
 
@@ -67,14 +64,13 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        public static T FromJson<T>(string json) => (T)Read(JsonDocument.Parse(json).RootElement, typeof(T), null);
-        public static void FromJsonOverwrite(string json, object target) => Read(JsonDocument.Parse(json).RootElement, target.GetType(), target);
+        public static T FromJson<T>(string json) => (T)Read(JsonDocument.Parse(json).RootElement, typeof(T));
         public static string ToJson(object obj) => ToJson(obj, false);
         public static string ToJson(object obj, bool pretty) => JsonSerializer.Serialize(Write(obj), new JsonSerializerOptions { WriteIndented = pretty });
 
         static IEnumerable<FieldInfo> Fields(Type t) => Runtime.Fields(t, typeof(MonoBehaviour)).Where(Runtime.IsSerialized).Reverse();
 
-        static object Read(JsonElement e, Type t, object target)
+        static object Read(JsonElement e, Type t)
         {
             if (t == typeof(string)) return e.ValueKind == JsonValueKind.String ? e.GetString() : e.ToString();
             if (t.IsEnum) return Enum.ToObject(t, e.GetInt32());
@@ -83,17 +79,17 @@ namespace UnityEngine
             if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 Type el = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];
-                List<object> items = e.ValueKind == JsonValueKind.Array ? e.EnumerateArray().Select(x => Read(x, el, null)).ToList() : new List<object>();
+                List<object> items = e.ValueKind == JsonValueKind.Array ? e.EnumerateArray().Select(x => Read(x, el)).ToList() : new List<object>();
                 if (t.IsArray) { Array a = Array.CreateInstance(el, items.Count); for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i); return a; }
                 IList l = (IList)Activator.CreateInstance(t);
                 foreach (object x in items) l.Add(x);
                 return l;
             }
             if (typeof(Object).IsAssignableFrom(t)) return null;
-            object obj = target ?? Activator.CreateInstance(t, true);
+            object obj = Activator.CreateInstance(t, true);
             if (e.ValueKind != JsonValueKind.Object) return obj;
             foreach (FieldInfo f in Fields(t))
-                if (e.TryGetProperty(f.Name, out JsonElement v)) f.SetValue(obj, Read(v, f.FieldType, null));
+                if (e.TryGetProperty(f.Name, out JsonElement v)) f.SetValue(obj, Read(v, f.FieldType));
             if (!t.IsValueType) Runtime.FillSerialized(obj);
             return obj;
         }
@@ -114,7 +110,6 @@ namespace UnityEngine
     {
         public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path) => Load(path, typeof(Object));
         public static Object Load(string path, Type type)
         {
             string file = Path.Combine(Root, path);
@@ -133,11 +128,6 @@ namespace UnityEngine
         public TextAsset(string text) { this.text = text; }
     }
 
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject, new() => new T();
-    }
-
     public class Texture : Object
     {
         public int width { get; protected set; }
@@ -151,35 +141,25 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; set; }
-        public Rect rect => new Rect(0, 0, 100, 100);
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture?.name };
     }
 
     public class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public class Material : Object
     {
         readonly Dictionary<string, object> props = new Dictionary<string, object>();
-        public Shader shader { get; set; }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material m) { shader = m.shader; foreach (var p in m.props) props[p.Key] = p.Value; name = m.name; }
+        public Material(Shader shader) { }
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public void SetTexture(string p, Texture t) => props[p] = t;
         public Texture GetTexture(string p) => props.TryGetValue(p, out object v) ? v as Texture : null;
         public void SetColor(string p, Color c) => props[p] = c;
         public Color GetColor(string p) => props.TryGetValue(p, out object v) && v is Color c ? c : Color.white;
-        public void SetFloat(string p, float f) => props[p] = f;
-        public float GetFloat(string p) => props.TryGetValue(p, out object v) && v is float f ? f : 0;
     }
 
-    public class Mesh : Object { }
-
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {
@@ -187,10 +167,9 @@ namespace UnityEngine
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
-    public enum KeyCode { None = 0, Space = 32, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, Escape = 27 }
+    public enum KeyCode { A = 97 }
 
     public static class Input
     {
@@ -198,56 +177,39 @@ namespace UnityEngine
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int i) => touches[i];
         public static bool GetKeyDown(KeyCode key) => false;
-        public static Vector3 mousePosition => touches.Length > 0 ? (Vector3)touches[0].position : Vector3.zero;
-        public static bool GetMouseButtonDown(int button) => touches.Length > 0 && touches[0].phase == TouchPhase.Began;
-        public static bool GetMouseButton(int button) => touches.Length > 0 && touches[0].phase != TouchPhase.Ended;
-        public static bool GetMouseButtonUp(int button) => touches.Length > 0 && touches[0].phase == TouchPhase.Ended;
     }
 
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 440;
         public static int sleepTimeout { get; set; }
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+    public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, LinuxPlayer = 13 }
 
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => false;
-        public static int targetFrameRate { get; set; } = 30;
-        public static string version => "1.0";
-        public static string persistentDataPath => AppContext.BaseDirectory;
-        public static void OpenURL(string url) => Runtime.Print("[url] " + url);
-        public static void Quit() => Runtime.Print("[quit]");
     }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public sealed class SpaceAttribute : Attribute { public SpaceAttribute(float height) { } }
     [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute(int min, int max) { } }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } public AddComponentMenu(string menu, int order) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
-        internal readonly Type m_Type0, m_Type1;
+        internal readonly Type m_Type0;
         public RequireComponent(Type type) { m_Type0 = type; }
-        public RequireComponent(Type type, Type type2) { m_Type0 = type; m_Type1 = type2; }
     }
 }

@@ -29,8 +29,6 @@ namespace UnityEngine.Events
 
         public void AddListener(UnityAction _call) => m_Calls.Add(_call);
 
-        public void RemoveListener(UnityAction _call) => m_Calls.Remove(_call);
-
         public void RemoveAllListeners() => m_Calls.Clear();
 
         // Calls the scene's calls, then the run-time ones, as they were when Invoke began; a destroyed target is skipped.
