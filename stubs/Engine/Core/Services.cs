@@ -109,15 +109,12 @@ namespace UnityEngine
     public static class Resources
     {
         public static string Root = Path.Combine(AppContext.BaseDirectory, "Resources");
-        public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
-        public static Object Load(string path, Type type)
+        public static T Load<T>(string path) where T : Object
         {
             string file = Path.Combine(Root, path);
-            if ((type == typeof(Sprite) || type == typeof(Texture2D) || type == typeof(Object)) && File.Exists(file + ".png"))
-                return type == typeof(Texture2D) ? new Texture2D(1, 1) { name = Path.GetFileName(path) } : (Object)new Sprite { name = Path.GetFileName(path) };
+            if (typeof(T) == typeof(Sprite) && File.Exists(file + ".png")) return (T)(Object)new Sprite { name = Path.GetFileName(path) };
             foreach (string ext in new[] { ".json", ".txt" })
-                if ((type == typeof(TextAsset) || type == typeof(Object)) && File.Exists(file + ext))
-                    return new TextAsset(File.ReadAllText(file + ext)) { name = Path.GetFileName(path) };
+                if (typeof(T) == typeof(TextAsset) && File.Exists(file + ext)) return (T)(Object)new TextAsset(File.ReadAllText(file + ext));
             return null;
         }
     }
