@@ -63,7 +63,7 @@ public static partial class Scenes
         #endregion
 
         #region Home menu: renaming, and settings with music, sliders, language and effects; the field background
-        GameObject menu = Kit.Obj("HomeMenu", canvas.Find("TownUi"));
+        GameObject menu = Kit.Obj("HomeMenu", home.transform.Find("TownUi"));
         GameObject rename = Kit.Obj("RenameCats", canvas);
         GameObject renamePanel = Kit.Obj("RenamePanel", rename, false);
         RenameCatPanel renameCats = Kit.Add<RenameCatPanel>(rename, "panelObj", renamePanel, "blocker", Kit.Obj("RenameBlocker", renamePanel),
@@ -82,8 +82,10 @@ public static partial class Scenes
         Sound(Kit.Button("Settings", menu.transform)).onClick.AddListener(() => settingsPanel.SetVisible(true));
         Sound(Kit.Button("CloseSettings", settings.transform)).onClick.AddListener(() => settingsPanel.SetVisible(false));
 
-        AudioService music = Kit.Add<AudioService>(Kit.Obj("AudioService"), "bgm", Kit.Asset<AudioClip>("home music"));
-        Kit.Set(music, "bgmAudioSource", music.GetComponent<AudioSource>());
+        AudioClip homeMusic = Kit.Asset<AudioClip>("home music");
+        AudioService music = Kit.Add<AudioService>(Kit.Obj("AudioService"), "bgm", homeMusic);
+        // The music source plays the home music on awake, as the scene's source is set to.
+        Kit.Set(music, "bgmAudioSource", Kit.Add<AudioSource>(music.gameObject, "clip", homeMusic, "playOnAwake", true, "loop", true));
         Sound(Kit.Button("MusicOff", settings.transform)).onClick.AddListener(() => music.ChangeBgmVolume(0f));
         Sound(Kit.Button("MusicOn", settings.transform)).onClick.AddListener(() => music.ChangeBgmVolume(1f));
         Kit.Add<SliderValueFromMemory>(Kit.Obj("MusicSlider", settings), "key", "MUSIC_VOLUME");
@@ -98,9 +100,13 @@ public static partial class Scenes
         #region Debug tools
         GameObject debug = Kit.Obj("Debug", canvas);
         TestQuestListing tools = Kit.Add<TestQuestListing>(debug);
-        InputField debugInput = Kit.Add<InputField>(Kit.Obj("DebugInput", debug));
+        GameObject debugInputObj = Kit.Obj("DebugInput", debug);
+        InputField debugInput = Kit.Add<InputField>(debugInputObj, "textComponent", Kit.Text("Text", debugInputObj.transform));
         Kit.Button("DebugTask", debug.transform).onClick.AddListener(() => tools.CompleteQuestFromInputField(debugInput));
-        Kit.Button("DebugCutScene", debug.transform).onClick.AddListener(() => tools.TestCutSceneFromInputField(debugInput));
+        // By id, else by database index; the second button takes the text as an id only.
+        C_CutScene cutScene = GameObject.Find("C_CutScene").GetComponent<C_CutScene>();
+        Kit.Button("DebugCutScene", debug.transform).onClick.AddListener(() => cutScene.StartCutScene(debugInput.textComponent));
+        Kit.Button("DebugCutSceneId", debug.transform).onClick.AddListener(() => tools.TestCutSceneFromInputField(debugInput));
         Kit.Add<DisableIfReleaseBuild>(Kit.Text("DebugBuildLabel", debug.transform, "Debug build").gameObject);
         Kit.Add<TestAnimation>(Kit.Obj("AnimationTest", town), "animatorController", Kit.Asset<RuntimeAnimatorController>("Dance"),
             "clip", Kit.Asset<AnimationClip>("Dance"));

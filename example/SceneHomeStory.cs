@@ -19,11 +19,11 @@ public static partial class Scenes
     static void HomeStory()
     {
         #region Town
-        GameObject betty = Character("Betty", new Vector3(0, 0, 0), "GirlWalk", "BreathingIdle", "Sweep", "Cheer", "Wave", "Sit", "Smell");
+        GameObject betty = Character("Betty", new Vector3(0, 0, 0), "GirlWalk", "BreathingIdle", "Sweep", "Cheer", "Reading", "Sit", "Smell");
         NavMeshAnimController bettyWalk = Kit.Add<NavMeshAnimController>(betty, "agent", betty, "animator", betty);
         GameObject bobby = Character("Bobby", new Vector3(5, 0, 5), "Walk", "Idle");
 
-        Prop("Mailbox", new Vector3(3, 0, -2), new Vector3(2, 0, -2), "Wave");
+        Prop("Mailbox", new Vector3(3, 0, -2), new Vector3(2, 0, -2), "Reading");
         Prop("Bench", new Vector3(-3, 0, 1), new Vector3(-2, 0, 1), "Sit");
         Prop("FlowerPot", new Vector3(1, 0, 3), new Vector3(1, 0, 2), "Smell");
 
@@ -55,7 +55,8 @@ public static partial class Scenes
         Marker(rescue, "Betty_Position_1", new Vector3(0, 0, 0), "CS_ObjPosition");
         Marker(rescue, "Cam_MoveEnd_1", new Vector3(2, 20, -20), "CS_CamMoveEnd");
 
-        SmoothFollow follow = Kit.Add<SmoothFollow>(townCamera.gameObject, "offset", townCamera.transform.position - betty.transform.position);
+        SmoothFollow follow = Kit.Add<SmoothFollow>(townCamera.gameObject, "offset", townCamera.transform.position - betty.transform.position,
+            "target", betty);
         follow.enabled = false;
         #endregion
 
@@ -91,7 +92,7 @@ public static partial class Scenes
         #endregion
 
         #region Home screen and task list
-        GameObject townUi = Kit.Obj("TownUi", canvas);
+        GameObject townUi = Kit.Obj("TownUi", home.transform);
         GameObject tasks = Kit.Obj("Tasks", canvas);
         GameObject taskList = Kit.Obj("TaskList", tasks, false);
         C_Task task = Kit.Add<C_Task>(tasks, "taskListings", taskList, "raycastBlocker", Kit.Obj("TaskBlocker", tasks, false),

@@ -9,11 +9,13 @@ using UnityEngine.UI;
 public static partial class Scenes
 {
     static LevelProgress levelProgress;
+    static CPanel home;
 
-    // Made before the other parts: their scripts read LevelProgress.Instance when they wake.
+    // Made before the other parts: their scripts read LevelProgress.Instance when they wake, and the town UI is in the home view.
     static void LevelsFirst()
     {
         levelProgress = Kit.Add<LevelProgress>(Kit.Obj("LevelProgress"), "maxLevel", 30);
+        home = View("HomeView", true);
     }
 
     static void Levels()
@@ -41,7 +43,6 @@ public static partial class Scenes
         #endregion
 
         #region Home view
-        CPanel home = View("HomeView", true);
         SessionAssistant session = Kit.Add<SessionAssistant>(Kit.Obj("SessionAssistant"), "homeView", home);
         // The home Play button opens the next level and shows its number.
         playButton.onClick.AddPersistentListener(levelProgress.NextLevelButtonOnClick);
@@ -56,7 +57,9 @@ public static partial class Scenes
         GameObject vaultEvent = Kit.Obj("BankVaultEvent", home.transform);
         Button vaultButton = Kit.Button("BankVault", vaultEvent.transform);
         vaultButton.onClick.AddListener(() => BankVaultInfo.Instance.Open());
-        GameObject vaultDeal = Label("VaultDeal", vaultButton.gameObject, "Deal!", false);
+        // The deal label is inside the full holder: BankVault shows it only in its full branch.
+        GameObject vaultFull = Label("VaultFull", vaultButton.gameObject, "Full!");
+        GameObject vaultDeal = Label("VaultDeal", vaultFull, "Deal!", false);
         #endregion
 
         #region Pre-level view
@@ -146,7 +149,7 @@ public static partial class Scenes
         Kit.Add<CatPainting>(paintingEvent, "requiredLevel", 5, "eventDuration", 7, "housePaintingEasel", Kit.Obj("HousePaintingEasel", town),
             "catPaintingButtonObj", paintingButton, "catPotraits", Sprites("portrait", 2), "timerText", Label("Timer", paintingButton));
         Kit.Add<BankVault>(vaultEvent, "requiredLevel", 3, "eventDuration", 2, "maxAmount", 1500, "perAmount", 300,
-            "bankVaultButtonObj", vaultButton, "fullHolder", Label("VaultFull", vaultButton.gameObject, "Full!"), "dealHolder", vaultDeal,
+            "bankVaultButtonObj", vaultButton, "fullHolder", vaultFull, "dealHolder", vaultDeal,
             "timerText", Label("Timer", vaultDeal));
         #endregion
     }

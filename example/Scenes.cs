@@ -36,13 +36,15 @@ public static partial class Scenes
             "audioSource", Kit.Add<AudioSource>(splash, "clip", Kit.Asset<AudioClip>("splash")), "sceneLoader", loader,
             "videoRenderTexture", Kit.Obj("SplashRenderTexture", splash, false));
 
+        // The intro fills the screen; its image shows the video's 1920 x 1080 frames.
         GameObject intro = Kit.Obj("IntroVideo", ui);
+        Kit.Add<RectTransform>(intro, "sizeDelta", new Vector2(Screen.width, Screen.height));
         GameObject menu = Kit.Obj("MenuBackground", ui, false);
         GameObject facebook = Kit.Button("Facebook", ui, null, false).gameObject;
         facebook.GetComponent<Button>().onClick.AddListener(() => S_Facebook.Instance.LoginFacebook(ok => facebook.SetActive(!ok)));
         Kit.Add<CutSceneController>(Kit.Obj("CutSceneController"),
             "videoPlayer", Kit.Add<VideoPlayer>(intro, "clip", Kit.Asset<VideoClip>("intro")), "videoPlayerObj", intro,
-            "videoPlayerRawImage", Kit.Add<RawImage>(Kit.Obj("IntroImage", intro)), "menuBackground", menu, "facebookButton", facebook,
+            "videoPlayerRawImage", Kit.Add<RawImage>(Kit.Obj("IntroImage", intro), "texture", new Texture2D(1920, 1080)), "menuBackground", menu, "facebookButton", facebook,
             "starbust", Kit.Add<ParticleSystem>(Kit.Obj("Starburst", menu)), "bgm", music);
         Kit.Button("Play", menu.transform, loader.LoadScene);
         fb.OnFacebookLoggedOut += () => facebook.SetActive(true);

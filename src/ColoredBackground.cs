@@ -15,12 +15,15 @@ public class ColoredBackground : MonoBehaviour {
     void Awake()
     {
         image = GetComponent<Image>();
+        // Until the first target is set, the image keeps its own colour.
+        currentColor = targetColor = image.color;
         // The last instance to wake becomes main; the static setters need one awake instance.
         main = this;
     }
 
     void Update () {
-
+        // Eases from the colour at the last SetTargetColor to the target over delay seconds.
+        image.color = Color.Lerp(currentColor, targetColor, (Time.unscaledTime - actionTime) / delay);
 	}
 
 	public static void SetTargetColor(Color color, float power) {

@@ -79,6 +79,7 @@ public class CutSceneController : MonoBehaviour
     private System.Collections.IEnumerator PlayVideoCorou()
     {
         videoPlayer.Play();
+        videoPlayerRawImage.SizeToParent();
 
         // Waits for the full clip length. The flag is set only after this wait, so leaving
         // mid-video plays it again next time.

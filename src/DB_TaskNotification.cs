@@ -102,7 +102,7 @@ public class DB_TaskNotification : MonoBehaviour
     }
 
     /// <summary>
-    /// Only logs problems: the task must exist, and an On_Dialogue notification needs an existing
+    /// Only logs problems: the task must exist, and a Dialogue notification needs an existing
     /// dialogue with a valid sentence index.
     /// </summary>
     private void CheckValueError()

@@ -14,7 +14,7 @@ public class OnStateChangeCameraSnap : MonoBehaviour {
 
   /// <summary>
   /// Enabling the follow for one frame jumps the camera into place, then hands control back;
-  /// leaving default state cancels a pending snap.
+  /// leaving the Home state cancels a pending snap.
   /// </summary>
   private void Snap(C_HomeState.HomeState _state) {
     if (_state == C_HomeState.HomeState.Home) {

@@ -902,6 +902,10 @@ public class WinningPanel : MonoBehaviour
                 {
                     questCompleteTickObj[a].SetActive(true);
                 }
+                else
+                {
+                    questCompleteTickObj[a].SetActive(false);
+                }
             }
 
             paintingEaselImage.sprite = CatPainting.Instance.GetCurrentPotrait();

@@ -32,7 +32,7 @@ public class AudioAssistant : MonoBehaviour
         source = GetComponent<AudioSource>();
     }
 
-    // The game's own sound setting (S_Audio saves it).
+    // The game's own sound setting, read from the saved SOUND_MUTE.
     public bool isSfxMute
     {
         get { return PlayerPrefs.GetInt("SOUND_MUTE", 0) == 1; }

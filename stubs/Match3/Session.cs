@@ -12,6 +12,8 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant>
     public Transform singleBoosterSpawnPoint;
     public BoosterButton currentMBooster;
     public List<BoosterButton> currentMBoosters = new List<BoosterButton>();
+    // A level is in play from StartSession until it is won, lost or quit: only then has the board a result.
+    bool inPlay;
 
     // The engine opens on the home view.
     void Start()
@@ -37,6 +39,7 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant>
         }
         SessionInfo session = SessionInfo.current;
         ShowView(levelView);
+        inPlay = true;
         moveCounter.text = session.moves.ToString();
         ColoredBackground.SetTargetColor(session.design.color, 0.5f);
         C_HomeState.ChangeHomeState(C_HomeState.HomeState.Standby);
@@ -46,6 +49,8 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant>
     // The level is won with _movesLeft moves left.
     public void Win(int _movesLeft)
     {
+        if (!inPlay) { Debug.Log("No level in play."); return; }
+        inPlay = false;
         SessionInfo session = SessionInfo.current;
         session.Complete(_movesLeft);
         CurrentUser.main.SetScore(session.level, session.GetScore());
@@ -66,6 +71,7 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant>
     // The level is lost: a life burns and the session ends.
     public void Lose()
     {
+        if (!inPlay) { Debug.Log("No level in play."); return; }
         CurrentUser.main.lifeSystem.BurnLife();
         if (CatRescue.Instance.catRescueMode)
         {
@@ -80,6 +86,7 @@ public class SessionAssistant : MonoBehaviourAssistant<SessionAssistant>
 
     public void Quit()
     {
+        inPlay = false;
         ShowView(homeView);
         C_HomeState.ChangeHomeState(C_HomeState.HomeState.Home);
         CatRescue.Instance.CatRescueModeoff();

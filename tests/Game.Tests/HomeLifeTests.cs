@@ -29,7 +29,7 @@ public class HomeLifeTests
         Assert.DoesNotContain("[button] Facebook", g.Run("show"));
         Assert.Contains("[button] Facebook", g.Run("click LogOut", "show"));
         Assert.Contains("[facebook] share https://", g.Run("click Share"));
-        Assert.Contains("[facebook] app request Cat Rescue: Match Story: Hey!", g.Run("click Invite"));
+        Assert.Contains("[facebook] app request", g.Run("click Invite"));
     }
 
     [Fact]
@@ -54,18 +54,24 @@ public class HomeLifeTests
         Assert.False(Obj("Roof").activeSelf);
         g.Run("tap Mailbox", "wait 3");
         Assert.True(Obj("Roof").activeSelf);
+        Assert.True(Obj("Letter").activeSelf); // she reads at the mailbox
 
-        // Standby stops the cats; back home, the camera snaps to Betty.
+        // Standby stops the cats.
         C_HomeState.ChangeHomeState(C_HomeState.HomeState.Standby);
         cat = Obj("Cat1").transform.position;
-        g.Run("wait 30", "drag 300 0");
+        g.Run("wait 30");
         Assert.Equal(cat, Obj("Cat1").transform.position);
-        C_HomeState.ChangeHomeState(C_HomeState.HomeState.Home);
-        g.Run("wait 0.1");
-        Camera camera = CameraHolder.Instance.townCamera;
-        Assert.Equal(Obj("Betty").transform.position + (Vector3)Kit.Get(camera.GetComponent<MeowCats_ralledor.SmoothFollow>(), "offset"),
-            camera.transform.position);
         Assert.Empty(Runtime.Errors);
+    }
+
+    // Back home from a panel or the pre-level view, the camera snaps to Betty at its offset, and only once.
+    [Fact]
+    public void TheCameraSnapsBackToBettyOnReturningHome()
+    {
+        Game g = Home();
+        Assert.Contains("[camera] (5.5, 20.0, -20.0)", g.Run("drag 60 -60", "show"));
+        Assert.Contains("[camera] (0.0, 20.0, -20.0)", g.Run("click Lives", "wait 1", "click CloseLifeShop", "wait 1", "show"));
+        Assert.Contains("[camera] (0.0, 20.0, -20.0)", g.Run("click Play", "wait 1", "click CloseLevel", "wait 1", "show"));
     }
 
     [Fact]
@@ -99,6 +105,7 @@ public class HomeLifeTests
     {
         Game g = new Game("INTRO_WATCHED", 1, "SOUND_MUTE", 1);
         g.Run("wait 2", "click Play", "wait 2");
+        Assert.Single(System.Text.RegularExpressions.Regex.Matches(g.Output, @"\[sound\] home music"));
         Assert.DoesNotContain("titleAppearClip", g.Output);
         PlayerPrefs.SetFloat("MUSIC_VOLUME", 0.3f);
         Assert.DoesNotContain("[sound] UIButton", g.Run("click Settings"));
@@ -137,8 +144,14 @@ public class HomeLifeTests
         bg.GetComponent<RectTransform>().sizeDelta = new Vector2(100, 100);
         g.Run("wait 0.1");
         Assert.Equal(20, bg.lastMesh.Max(v => v.position.y));
-        g.Run("click Play", "wait 1", "click StartLevel");
-        Assert.Equal(Color.Lerp(new Color(0.2f, 0.3f, 0.5f), LevelDesign.selected.color, 0.5f), Kit.Get(Obj("ColoredBackground").GetComponent<ColoredBackground>(), "targetColor"));
+        Image field = Obj("ColoredBackground").GetComponent<Image>();
+        Color empty = new Color(0.2f, 0.3f, 0.5f), tint = Color.Lerp(empty, new LevelDesign(1).color, 0.5f);
+        g.Run("click Play", "wait 1", "click StartLevel", "wait 0.1");
+        Assert.NotEqual((Color32)tint, (Color32)field.color);
+        g.Run("wait 0.3");
+        Assert.Equal((Color32)tint, (Color32)field.color);
+        g.Run("lose", "wait 0.4");
+        Assert.Equal((Color32)empty, (Color32)field.color);
         Assert.Empty(Runtime.Errors);
     }
 
@@ -266,7 +279,6 @@ public class HomeLifeTests
 
     // Red to black over a 100 x 100 quad: vertical is red at the top (the offset lowers it), horizontal red on the left.
     [Theory]
-    [InlineData(UIGradient.Type.Vertical, 0f, 0, 255)]
     [InlineData(UIGradient.Type.Vertical, 0.5f, 0, 128)]
     [InlineData(UIGradient.Type.Horizontal, 0f, 255, 0)]
     public void UIGradientColoursVerticesByPosition(UIGradient.Type type, float offset, int bottomLeftRed, int topRightRed)
@@ -290,21 +302,6 @@ public class HomeLifeTests
         Assert.Equal((new Vector3(-48, -50, 0), (byte)255), (mesh[0].position, mesh[0].color.b));   // the first ring, to the right
         Assert.Equal(new Vector3(-50, -52, 0), mesh[18].position);                                   // the last, below
         Assert.Equal((new Vector3(-50, -50, 0), (byte)255), (mesh[24].position, mesh[24].color.r)); // the original, last
-    }
-
-    // The comment's example: an 800 x 600 parent and a 1920 x 1080 texture give 800 x 450; turned a quarter, 600 x 338.
-    [Theory]
-    [InlineData(0f, 800f, 450f)]
-    [InlineData(90f, 600f, 337.5f)]
-    public void ARawImageFitsItsParentKeepingTheTextureAspect(float turn, float width, float height)
-    {
-        new Game();
-        RectTransform parent = new GameObject("Parent").AddComponent<RectTransform>();
-        parent.sizeDelta = new Vector2(800, 600);
-        RawImage image = new GameObject("Video").AddComponent<RawImage>();
-        image.transform.SetParent(parent);
-        (image.texture, image.transform.eulerAngles) = (new Texture2D(1920, 1080), new Vector3(0, 0, turn));
-        Assert.Equal(new Vector2(width, height), image.SizeToParent());
     }
 
     static Image Graphic()

@@ -17,11 +17,10 @@ public class HomeStoryTests
     [Fact]
     public void TheTaskListShowsNextTasksAndCompletingOnePaysItsStars()
     {
-        Assert.DoesNotContain("[button] Quest", Game.AtHome("INTRO_WATCHED", 1).Run("show"));
-
         Game g = Home(3);
         string list = g.Run("click Quest", "show");
         Assert.Contains("[text] Canvas/Tasks/TaskList/Task1/Title: Sweep the porch", list);
+        Assert.Contains("[image] Canvas/Tasks/TaskList/Task1/Icon: S1_SweepThePorch", list);
         Assert.Contains("[image] Canvas/Tasks/TaskList/Task1/Cost: 1 Star", list);
         Assert.Contains("[sound] Stars Out", g.Run("click DoTask1"));
         Assert.Contains("[text] Canvas/Stars: 2", g.Run("wait 2"));
@@ -33,12 +32,39 @@ public class HomeStoryTests
         Assert.Equal(0, PlayerPrefs.GetInt(S1Done));
     }
 
+    // The home screen offers Play alone, out of reach while a level is in play, and Quest once the first level is won.
+    [Fact]
+    public void ANewPlayerIsSteeredToPlayThenAfterTheFirstWinToQuest()
+    {
+        Game g = Game.AtHome("INTRO_WATCHED", 1);
+        Assert.DoesNotContain("[button] Quest", g.Run("show"));
+        Assert.DoesNotContain("[button] Play", g.Run("click Play", "wait 1", "click StartLevel", "show"));
+        g.Run("win 10", "wait 7");
+        for (int i = 0; i < 4; i++) g.Run("click WinContinue", "wait 7");
+        Assert.Contains("[button] Quest", g.Run("show"));
+    }
+
+    // The debug field's text is a cut scene id, else a database index; neither only logs.
+    [Fact]
+    public void ACutSceneStartsFromTheDebugFieldByIdOrByIndex()
+    {
+        Game g = Home(0);
+        string byIndex = g.Run("type DebugInput 3", "click DebugCutScene", "wait 3", "show");
+        Assert.Contains("3 cut scene not found.\nParsing to index.", byIndex.Replace("\r", ""));
+        Assert.Contains("[image] Canvas/StaticBackground/Background: Garden", byIndex);
+        Assert.Contains("Sentence: Half of the beds are done.", byIndex);
+        string nope = g.Run("click DialogueSkip", "wait 3", "type DebugInput Nope", "click DebugCutScene", "wait 3");
+        Assert.Contains("Nope cut scene not found.", nope);
+        Assert.DoesNotContain("Sentence:", nope);
+        Assert.Empty(Runtime.Errors);
+    }
+
     [Fact]
     public void TheFirstCutScenePlaysEveryStepAndItsBannersShow()
     {
         Game g = Home(1);
         string scene = g.Run("click Quest", "click DoTask1", "wait 13");
-        Assert.False(GameObject.Find("Canvas/TownUi"));
+        Assert.False(GameObject.Find("Canvas/HomeView/TownUi"));
         Assert.Contains("[sound] Sweep", scene);
         Assert.True(GameObject.Find("Town/Porch/CleanPorch"));
         Assert.False(GameObject.Find("Town/Porch/DirtyPorch"));
@@ -185,6 +211,7 @@ public class HomeStoryTests
         Game g = Home(0);
         C_SpeechBubble.Instance.ShowSpeechBubble(DB_CutSceneSpeechBubble.Instance.GetCutSceneSpeechBubble("S1_SweepThePorch", 1), C_SpeechBubble.SpeechBubbleAnchor.Top);
         Assert.Contains("TaskName: Plant flowers in the garden", g.Run("wait 3.1"));
+        Assert.Contains("[image] TaskNotification/Banner/TaskIcon: S3_PlantFlowers", g.Run("show"));
         C_Dialogue.Instance.StartDialogue("S1_SweepThePorch_1");
         string queued = g.Run("wait 0.1", "click DialogueNext", "wait 0.1", "click DialogueNext", "wait 2");
         Assert.Contains("Queueing notification S2_OpenTheDoor", queued);

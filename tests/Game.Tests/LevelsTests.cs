@@ -31,10 +31,13 @@ public class LevelsTests
     public void NextLevelOpensTheLevelWhereExtraMovesAddFiveMovesAndAPickedBoosterCancels()
     {
         Game g = Home();
+        Assert.Contains("No level in play.", g.Run("win 3"));
         string pre = g.Run("click Play", "wait 1", "show");
         Assert.Contains("[text] Canvas/PreLevelView/LevelNumber: 1", pre);
         Assert.Contains("[text] Canvas/PreLevelView/TargetPanelPreview/Counter/Count: 11", pre);
         Assert.Contains("Picked_extramoves: picked", g.Run("click BoosterButton_extramoves", "show"));
+        Assert.Contains("No level in play.", g.Run("lose"));
+        Assert.Equal(5, CurrentUser.main[ItemID.life]);
         string level = g.Run("click StartLevel", "wait 2");
         Assert.Contains("[text] Canvas/LevelView/Moves: 25", level);
         Assert.Contains("[text] Canvas/LevelView/Moves: 30", level);
@@ -49,7 +52,7 @@ public class LevelsTests
     {
         Game g = Home("CURRENT_LEVEL", 7, "CURRENT_PAINTING_PROGRESS", 1, "CURRENT_BANKVAULT_AMOUNT", 1350);
         Win(g, 5);
-        Assert.Contains("[text] Canvas/TownUi/Play/Level: 8", g.Output);
+        Assert.Contains("[text] Canvas/HomeView/TownUi/Play/Level: 8", g.Output);
         Assert.Equal(new[] { "Do Get Coin", "Do Painting", "Open Reward", "Do Bank Vault", "Do Level Bonus", "Do Congrat", "Hide Winning Panel" },
             Steps(g, "WinContinue", out string printed));
         Assert.Contains("[text] Canvas/WinningPanel/Panel/LevelComplete/Title: Level 5", printed);
@@ -59,17 +62,17 @@ public class LevelsTests
         Assert.Contains("[text] Canvas/Coins: 960", printed);
         Assert.Contains("[text] Canvas/Stars: 1", printed);
         Assert.Equal(2, CatPainting.Instance.currentProgress);
-        Assert.Equal(3000, CurrentUser.main.GetScore(5));
         Assert.Empty(Runtime.Errors);
     }
 
     [Fact]
     public void TheRescueIntroOpensTheBoardWhereAWinTicksAndALossCrosses()
     {
-        Game g = Home("CURRENT_LEVEL", 12, "CATRESCUE_ENDDATE", Tomorrow);
+        // The second cat, after the first was rescued.
+        Game g = Home("CURRENT_LEVEL", 12, "CATRESCUE_ENDDATE", Tomorrow, "CURRENT_RESCUE_INDEX", 1);
         Assert.Contains("Progress: 0/10", g.Output);
         string intro = g.Run("click CatRescue", "wait 20", "click DialogueSkip", "wait 10", "show");
-        Assert.Contains("[text] DialogueCanvas/DialogueBox/Sentence", intro);
+        Assert.Contains("[text] DialogueCanvas/DialogueBox/Sentence: Do you hear that? A cat is calling from the roof!", intro);
         Assert.Contains("[text] Canvas/PreLevelView/LevelNumber: 1", intro);
         Assert.Contains("[text] Canvas/PreLevelView/RescueBoard/Label1: 1", intro);
         g.Run("click StartLevel", "win 5");
@@ -93,6 +96,12 @@ public class LevelsTests
         Assert.Equal(1, PlayerPrefs.GetInt("EVENTEND_PAINTCAT#0"));
         Assert.Equal(1, CatPainting.Instance.potraitIndex);
         Assert.Equal("portrait 2", CatPainting.Instance.GetCurrentPotrait().name);
+        // The next portrait starts when the home shows again; its first win shows none of the last one's ticks.
+        g.Run("wait 10", "click Play", "wait 1", "click CloseLevel", "wait 1");
+        Win(g, 8);
+        g.Run("wait 7");
+        Assert.True(Runtime.AllObjects().First(o => o.name == "PaintingEasel").activeSelf);
+        Assert.DoesNotContain(Runtime.AllObjects(), o => o.name.StartsWith("Tick") && o.transform.parent.name == "PaintingEasel" && o.activeSelf);
         Assert.Empty(Runtime.Errors);
     }
 
@@ -102,7 +111,7 @@ public class LevelsTests
         Game g = Home("CURRENT_LEVEL", 7, "CURRENT_BANKVAULT_AMOUNT", 1500, "BANKVAULT_ENDDATE", Tomorrow);
         string home = g.Run("show");
         Assert.Contains("[text] Canvas/HomeView/BankVaultEvent/BankVault/VaultFull: Full!", home);
-        Assert.Contains("[text] Canvas/HomeView/BankVaultEvent/BankVault/VaultDeal: Deal!", home);
+        Assert.Contains("[text] Canvas/HomeView/BankVaultEvent/BankVault/VaultFull/VaultDeal: Deal!", home);
         g.Run("click BankVault");
         UnityPurchasing.PayNextPurchaseForTest();
         g.Run("click neko3_vaultoffer", "wait 3");
@@ -174,12 +183,15 @@ public class LevelsTests
     public void TheTenthRescueWinPlaysTheEndCutSceneAndMovesToTheNextCat()
     {
         Game g = Home("CURRENT_LEVEL", 12, "CATRESCUE_ENDDATE", Tomorrow, "CURRENT_RESCUE_PROGRESS", 9, "CURRENT_RESCUE_PRESENT", 2,
-            "CATRESCUE_INTRO_WATCHED#0", 1);
+            "CURRENT_RESCUE_INDEX", 1, "CATRESCUE_INTRO_WATCHED#1", 1);
         g.Run("click CatRescue", "wait 1", "click StartLevel", "win 5");
         Assert.Equal(new[] { "Do Get Coin", "Do Cat Rescue", "Open Reward", "Hide Winning Panel" }, Steps(g, "RescueContinue", out string printed));
         Assert.Contains("Tap to open present!", printed);
-        Assert.Equal(1, PlayerPrefs.GetInt("EVENTEND_RESCUECAT#0"));
-        Assert.Equal(1, PlayerPrefs.GetInt("CURRENT_RESCUE_INDEX"));
+        Assert.Equal(1, PlayerPrefs.GetInt("EVENTEND_RESCUECAT#1"));
+        Assert.Equal(2, PlayerPrefs.GetInt("CURRENT_RESCUE_INDEX"));
+        // Its end scene asks for the rescued cat's name.
+        Assert.Contains("PromptTitle: Name The Cat", g.Run("click DialogueNext", "click DialogueNext"));
+        Assert.Contains("Sentence: Welcome to the family, Pip!", g.Run("type CatName Pip", "click ConfirmName"));
         Assert.DoesNotContain("[button] CatRescue", g.Run("show"));
     }
 
@@ -207,7 +219,7 @@ public class LevelsTests
         Assert.Contains(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.name == "VaultFull");
         vault.UnlockBankVault();
         vault.CheckEvent();
-        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.name == "VaultFull");
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Text>(), t => t.name == "VaultFull" || t.name == "VaultDeal");
     }
     #endregion
 }

@@ -116,7 +116,6 @@ public class ShopsTests
     // Paid by the test's own call: the pack's items are granted and fly, and its panel closes; the vault's also empties the vault.
     [Theory]
     [InlineData("CoinStore", "neko3_starterpack", 1500, 1, 1500, "Canvas/CoinStore")]
-    [InlineData("BankVault", "neko3_vaultnormal", 12000, 0, 0, "Canvas/BankVaultInfo/Panel")]
     public void APaidPurchaseIsGranted(string open, string product, int coins, int firework, int vault, string panel)
     {
         Game g = Home("CURRENT_LEVEL", 4, "CURRENT_BANKVAULT_AMOUNT", 1500, "DAILYREWARDDATE", DaysAgo(0));

@@ -1,3 +1,5 @@
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class TitleTests
@@ -9,6 +11,8 @@ public class TitleTests
         string title = g.Run("wait 5", "show");
         Assert.Contains("[video] splash", g.Output);
         Assert.Contains("[video] intro", title);
+        // The 1920 x 1080 video fits the 1080 x 1920 screen's width.
+        Assert.Equal(new Vector2(1080, 607.5f), Runtime.AllObjects().First(o => o.name == "IntroImage").GetComponent<RectTransform>().sizeDelta);
         Assert.Contains("[sound] title music", title);
         Assert.Contains("[button] Facebook", title);
         Assert.Contains("[button] Play", title);

@@ -82,17 +82,13 @@ namespace UnityEngine
             foreach (Action a in actions) Guard(a);
             foreach (AsyncOperation op in loads.ToList()) op.Tick();
             List<Behaviour> live = components.OfType<Behaviour>().ToList();
-            foreach (Behaviour b in live)
-                if (Eligible(b) && !b.started)
-                {
-                    b.started = true;
-                    if (Call(b, "Start") is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
-                }
+            foreach (Behaviour b in live) if (Eligible(b) && !b.started) Begin(b);
             foreach (Behaviour b in live) if (b.started && Eligible(b)) Call(b, "Update");
             foreach (Coroutine c in coroutines.ToList()) if (!(c.wait is WaitForEndOfFrame) && c.lastFrame < Time.frameCount && Ready(c)) Advance(c);
             foreach (Timer t in timers.ToList())
                 if ((t.scaled ? Time.time : Time.unscaledTime) >= t.at - 1e-4f && timers.Remove(t) && (t.owner == null || !t.owner.destroyed)) Guard(t.action);
-            foreach (Behaviour b in live) if (b.started && Eligible(b)) Call(b, "LateUpdate");
+            // Start comes before a behaviour's first Update or LateUpdate, whichever is first.
+            foreach (Behaviour b in live) if (Eligible(b)) { if (!b.started) Begin(b); if (Eligible(b)) Call(b, "LateUpdate"); }
             foreach (Coroutine c in coroutines.ToList()) if (c.wait is WaitForEndOfFrame) Advance(c);
             CheckTriggers();
             while (destroyQueue.Count > 0)
@@ -101,6 +97,12 @@ namespace UnityEngine
                 destroyQueue.RemoveAt(0);
                 DestroyNow(o);
             }
+        }
+
+        static void Begin(Behaviour b)
+        {
+            b.started = true;
+            if (Call(b, "Start") is IEnumerator e && b is MonoBehaviour mb) mb.StartCoroutine(e);
         }
 
         static bool Eligible(Behaviour b) => !b.destroyed && b.awoken && b.enabledValue && b.gameObject.activeInHierarchy;

@@ -191,7 +191,8 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1, pitch = 1;
-        public bool mute, loop;
+        public bool mute, loop, playOnAwake;
+        void OnEnable() { if (playOnAwake) Play(); }
         public void Play()
         {
             if (destroyed) return;

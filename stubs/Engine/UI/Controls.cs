@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UI controls: Selectable, Button, InputField, Slider, and LayoutGroup (which lays nothing out here).
+// Stand-in for the Unity engine's UI controls: Selectable, Button, InputField (with the text component it fills), Slider, and LayoutGroup (which lays nothing out here).
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
 
@@ -16,7 +16,15 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public string text = "";
+        [SerializeField] private string m_Text = "";
+        public Text textComponent;
+
+        // What is typed shows in the text component.
+        public string text
+        {
+            get => m_Text;
+            set { m_Text = value ?? ""; if (textComponent) textComponent.text = m_Text; }
+        }
     }
 
     public class Slider : Selectable
