@@ -37,7 +37,7 @@ public class HomeLifeTests
     {
         Game g = Home("TaskCompleted_S2_OpenTheDoor", 1);
         UnityEngine.Random.InitState(3);
-        g.Run("type DebugInput S3_PlantFlowers_1", "click DebugCutScene", "wait 10");
+        g.Run("type DebugInput S3_PlantFlowers_1", "click DebugCutSceneId", "wait 10");
         Assert.False(Obj("WelcomeBanner").activeSelf);
         Vector3 cat = Obj("Cat1").transform.position;
         string lines = "";

@@ -46,7 +46,7 @@ public class HomeStoryTests
 
     // The debug field's text is a cut scene id, else a database index; neither only logs.
     [Fact]
-    public void ACutSceneStartsFromTheDebugFieldByIdOrByIndex()
+    public void ADebugFieldThatIsNoCutSceneIdPlaysByIndexOrOnlyLogs()
     {
         Game g = Home(0);
         string byIndex = g.Run("type DebugInput 3", "click DebugCutScene", "wait 3", "show");
