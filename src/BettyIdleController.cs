@@ -38,6 +38,10 @@ public class BettyIdleController : MonoBehaviour {
         navMeshAnimController.OnReachDestinationEvent += () => ToggleMoveState(false);
     }
 
+    void OnDestroy() {
+        C_HomeState.OnHomeStateChanged -= ToggleHomeState;
+    }
+
     void Update() {
         // Leaving home or starting to move stops the running animation coroutine and resets the
         // countdown.

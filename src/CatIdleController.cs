@@ -34,13 +34,17 @@ public class CatIdleController : MonoBehaviour {
         navMeshAnimController.OnReachDestinationEvent += () => ToggleMoveState(false);
     }
 
+    void OnDestroy() {
+        C_HomeState.OnHomeStateChanged -= ToggleHomeState;
+    }
+
     void Update() {
         // Stopping mid-state clears currentState so the next idle period picks a fresh random
         // state.
         if (!atHomeState || atMovingState) {
+            idleStartTimer = 0;
             if (stateCoroutine != null) {
                 StopCoroutine(stateCoroutine);
-                idleStartTimer = 0;
                 currentState = null;
             }
 

@@ -15,6 +15,8 @@ public class CatRenameListing : MonoBehaviour
     public string catNamePPKey;
     public Text catName;
 
+    private static C_InputField.ConfirmEvent renameHandler;
+
     /// <summary>
     /// A task-based check takes precedence over a rescue check when both flags are set; with
     /// neither, the cat counts as locked.
@@ -57,13 +59,15 @@ public class CatRenameListing : MonoBehaviour
 
     public void OpenRenamePanel()
     {
-        // Adds a new handler on every open; C_InputField drops its handlers after each confirm,
-        // so only this listing's cat is renamed.
-        C_InputField.Instance.OnConfirmEvent += (string _inputText) =>
+        // Replaces the handler of a rename opened earlier and not yet confirmed; C_InputField
+        // drops its handlers after each confirm, so only this listing's cat is renamed.
+        C_InputField.Instance.OnConfirmEvent -= renameHandler;
+        renameHandler = (string _inputText) =>
         {
             PlayerPrefs.SetString(catNamePPKey, _inputText);
             catName.text = PlayerPrefs.GetString(catNamePPKey);
         };
+        C_InputField.Instance.OnConfirmEvent += renameHandler;
 
         C_InputField.Instance.Show("Rename " + PlayerPrefs.GetString(catNamePPKey), "Give " + PlayerPrefs.GetString(catNamePPKey) + " a new name.");
     }

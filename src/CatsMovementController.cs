@@ -112,7 +112,11 @@ public class CatsMovementController : MonoBehaviour
         }
 
         // The new spot is picked before the old one is returned to the pool, so the cat never
-        // picks the spot it is standing on.
+        // picks the spot it is standing on, and stays put while no other spot is free.
+        if (openPositions.Count == 0)
+        {
+            return;
+        }
         int index = Random.Range(0, openPositions.Count);
         cats[currentCatIndex].SetDestination(openPositions[index].position);
         if (closePositions[currentCatIndex] != null)

@@ -4,7 +4,8 @@ public class DisableIfReleaseBuild : UnityEngine.MonoBehaviour
 {
     void Start()
     {
-        // Deactivates in every build; this object's Awake and OnEnable callbacks have already run.
-        gameObject.SetActive( false );
+        // Deactivates in release builds only; this object's Awake and OnEnable callbacks have
+        // already run.
+        if (!Debug.isDebugBuild) gameObject.SetActive( false );
     }
 }

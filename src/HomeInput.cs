@@ -70,8 +70,8 @@ public class C_HomeInput : MonoBehaviour
 
     private void Awake()
     {
-        // The first instance survives scene loads and later copies destroy themselves, yet every
-        // copy still subscribes below before it is destroyed.
+        // The first instance survives scene loads and later copies destroy themselves before
+        // they subscribe below.
         if (Instance == null)
         {
             Instance = this;
@@ -80,6 +80,7 @@ public class C_HomeInput : MonoBehaviour
         else if (Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
 
         // Input starts disabled and is only switched on by a state change event, so a change
@@ -257,11 +258,10 @@ public class C_HomeInput : MonoBehaviour
         {
             currentTouchPos = TouchDetect.TouchPosition;
 
-            // Both axes must pass the threshold, so a long purely horizontal or vertical drag
-            // still counts as a tap on release. With a threshold of 30, a 100 px horizontal and 10
-            // px vertical drag stays a tap.
+            // Either axis passing the threshold marks a drag, so its release is not taken as a
+            // tap. With a threshold of 30, a 100 px horizontal and 10 px vertical drag is a drag.
             if (!draggedPassThreshold && (Mathf.Abs(currentTouchPos.x - touchStartPos.x) > dragThreshold
-                && Mathf.Abs(currentTouchPos.y - touchStartPos.y) > dragThreshold))
+                || Mathf.Abs(currentTouchPos.y - touchStartPos.y) > dragThreshold))
             {
                 draggedPassThreshold = true;
             }

@@ -14,7 +14,7 @@ public class NewItem : MonoBehaviour {
   [SerializeField] private bool delayNewItemEnable;
 
   /// <summary>
-  /// Static, so entries outlive scene reloads; each Start appends again, even for the same id.
+  /// Static; each Start appends, even for the same id, and OnDestroy removes the entry again.
   /// </summary>
   public static Dictionary<string, List<NewItem>> newItemsByCutSceneId = new Dictionary<string, List<NewItem>>();
 
@@ -39,6 +39,12 @@ public class NewItem : MonoBehaviour {
       newItemsByCutSceneId.Add(cutSceneId, newItemList);
     } else {
       newItemsByCutSceneId[cutSceneId].Add(this);
+    }
+  }
+
+  private void OnDestroy() {
+    if (newItemsByCutSceneId.ContainsKey(cutSceneId)) {
+      newItemsByCutSceneId[cutSceneId].Remove(this);
     }
   }
 

@@ -14,13 +14,14 @@ public class OnStateChangeCameraSnap : MonoBehaviour {
 
   /// <summary>
   /// Enabling the follow for one frame jumps the camera into place, then hands control back;
-  /// leaving the Home state cancels a pending snap.
+  /// leaving the Home state cancels a pending snap and switches the follow off.
   /// </summary>
   private void Snap(C_HomeState.HomeState _state) {
     if (_state == C_HomeState.HomeState.Home) {
       StartCoroutine(SnapCoroutine());
     } else {
       StopAllCoroutines();
+      smoothFollow.enabled = false;
     }
   }
 

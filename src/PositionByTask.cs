@@ -17,10 +17,11 @@ public class PositionByTask : MonoBehaviour {
   /// move it.
   /// </summary>
   private bool conditionFailed;
+  private DB_Task.TaskDataLoaded taskDataLoaded;
   private void Awake() {
     foreach (Positions position in positions) {
-      // One handler per entry, never removed, so every load event runs them all.
-      DB_Task.OnTaskDataLoaded += delegate (D_Task _task) {
+      // One handler per entry, so every load event runs them all; all leave together at destroy.
+      taskDataLoaded += delegate (D_Task _task) {
 
         if (conditionFailed) {
           return;
@@ -38,5 +39,10 @@ public class PositionByTask : MonoBehaviour {
         }
       };
     }
+    DB_Task.OnTaskDataLoaded += taskDataLoaded;
+  }
+
+  private void OnDestroy() {
+    DB_Task.OnTaskDataLoaded -= taskDataLoaded;
   }
 }

@@ -30,4 +30,13 @@ public class UiFollowTarget : MonoBehaviour
             targets.Add(id, this);
         }
     }
+
+    void OnDestroy()
+    {
+        // Frees the id for the object that wakes when the scene loads again.
+        if (GetTarget(id) == this)
+        {
+            targets.Remove(id);
+        }
+    }
 }

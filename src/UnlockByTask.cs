@@ -13,10 +13,11 @@ public class UnlockByTask : MonoBehaviour
     public D_UnlockByTask[] unlockConditions;
 
     private bool conditionFailed;
+    private DB_Task.TaskDataLoaded taskDataLoaded;
 
     void Awake()
     {
-        DB_Task.OnTaskDataLoaded += (_task) =>
+        taskDataLoaded = (_task) =>
         {
             // Once any condition fails, later task loads are ignored and the object stays in its
             // failed state.
@@ -42,5 +43,11 @@ public class UnlockByTask : MonoBehaviour
                 }
             }
         };
+        DB_Task.OnTaskDataLoaded += taskDataLoaded;
+    }
+
+    void OnDestroy()
+    {
+        DB_Task.OnTaskDataLoaded -= taskDataLoaded;
     }
 }

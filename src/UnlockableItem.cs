@@ -23,7 +23,8 @@ public class UnlockableItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Every item that wakes registers here, and the list is used to find which items come next.
+    /// Every item that wakes registers here until it is destroyed, and the list is used to find
+    /// which items come next.
     /// </summary>
     private static List<UnlockableItem> allUnlockableItems = new List<UnlockableItem>();
 
@@ -138,6 +139,11 @@ public class UnlockableItem : MonoBehaviour
     private void Start()
     {
         Initialise();
+    }
+
+    void OnDestroy()
+    {
+        allUnlockableItems.Remove(this);
     }
 
     public void Initialise()

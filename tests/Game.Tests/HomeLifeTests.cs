@@ -72,6 +72,9 @@ public class HomeLifeTests
         Assert.Contains("[camera] (5.5, 20.0, -20.0)", g.Run("drag 60 -60", "show"));
         Assert.Contains("[camera] (0.0, 20.0, -20.0)", g.Run("click Lives", "wait 1", "click CloseLifeShop", "wait 1", "show"));
         Assert.Contains("[camera] (0.0, 20.0, -20.0)", g.Run("click Play", "wait 1", "click CloseLevel", "wait 1", "show"));
+        // A drag mostly downwards, released over the mailbox, is no tap: Betty stays.
+        g.Run("drag 20 -40", "wait 3");
+        Assert.Equal(Vector3.zero, Obj("Betty").transform.position);
     }
 
     [Fact]
@@ -91,13 +94,31 @@ public class HomeLifeTests
     public void NoCatsBeforeTheDoorThenACatIsRenamed()
     {
         Assert.Contains("InfoTitle: No Cats!", Home().Run("click Cats"));
-        Game g = Home("TaskCompleted_S2_OpenTheDoor", 1, "[CAT1NAME]", "Mittens");
+        Game g = Home("TaskCompleted_S2_OpenTheDoor", 1, "[CAT1NAME]", "Mittens", "CURRENT_RESCUE_INDEX", 1);
         g.Run("click Cats", "wait 1");
         Assert.False(Obj("Cat2Listing").activeSelf);
         Assert.Contains("PromptTitle: Rename Mittens", g.Run("click RenameCat1"));
         Assert.Contains("Cat1Listing/Name: Whiskers", g.Run("type CatName Whiskers", "click ConfirmName"));
         Assert.Equal("Whiskers", PlayerPrefs.GetString("[CAT1NAME]"));
+        // Opened for the rescued cat, then for Cat1: the name goes to Cat1 alone.
+        g.Run("click RenameRescueCat1", "click RenameCat1", "type CatName Tom", "click ConfirmName");
+        Assert.Equal(("Tom", ""), (PlayerPrefs.GetString("[CAT1NAME]"), PlayerPrefs.GetString("[CATRESCUE1NAME]")));
         Assert.Empty(Runtime.Errors);
+    }
+
+    // Back to the title and Play again: the first Game scene's objects leave the registries and the task event.
+    [Fact]
+    public void AGameSceneLoadedAgainKeepsNoneOfTheFirstOnesObjects()
+    {
+        Game g = Home();
+        Func<int> taskHandlers = () => ((Delegate)typeof(DB_Task).GetField("OnTaskDataLoaded",
+            System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).GetInvocationList().Length;
+        int handlers = taskHandlers();
+        Runtime.LoadScene("Title");
+        Assert.DoesNotContain("duplicated id", g.Run("wait 1", "click Play", "wait 2"));
+        Assert.Equal(handlers, taskHandlers());
+        Assert.True(UiFollowTarget.GetTarget("Betty"));
+        Assert.All(NewItem.newItemsByCutSceneId["S1_SweepThePorch"], item => Assert.True(item));
     }
 
     [Fact]

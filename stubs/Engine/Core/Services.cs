@@ -28,6 +28,8 @@ namespace UnityEngine
         public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message, Object context) => Log(message);
         public static void LogError(object message, Object context) => Log(message);
+        // The example plays as a release build.
+        public static bool isDebugBuild => false;
     }
 
     public static class PlayerPrefs
