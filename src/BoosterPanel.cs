@@ -42,7 +42,10 @@ public class BoosterPanel : MonoBehaviour
 
             if (prefab is ISingleUseBooster)
             {
-                BoosterMenu.main.boosterHighlights.Add(instance.highlighted);
+                if (BoosterMenu.main)
+                {
+                    BoosterMenu.main.boosterHighlights.Add(instance.highlighted);
+                }
                 // The item ID suffix tells highlight objects apart by name.
                 instance.highlighted.name = instance.highlighted.name + "_" + prefab.itemID;
             }   

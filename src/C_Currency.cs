@@ -31,9 +31,9 @@ public class C_Currency : MonoBehaviour
         get => PlayerPrefs.HasKey("Stars") ? PlayerPrefs.GetInt("Stars") : defaultStars;
         set
         {
-            // The change passed to listeners is measured against the backing field, not against
-            // the saved value.
-            var changeAmount = value - stars;
+            // The change passed to listeners is measured against the saved value, which the
+            // backing field does not hold after a restart.
+            var changeAmount = value - Stars;
             stars = value;
 
             // The value is saved before listeners run, so handlers that read Stars see the new

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -59,6 +60,11 @@ public class CatPainting : MonoBehaviour
     {
     }
 
+    private void OnDestroy()
+    {
+        C_HomeState.OnHomeStateChanged -= CheckIfPaintingComplete;
+    }
+
     private void Update()
     {
         timer += Time.deltaTime;
@@ -103,13 +109,14 @@ public class CatPainting : MonoBehaviour
             if (endDateString == "0")
             {
                 isActive = true;
-                PlayerPrefs.SetString("CATPAINT_ENDDATE", (DateTime.Now + TimeSpan.FromDays(eventDuration)).ToString());
+                endDate = DateTime.Now + TimeSpan.FromDays(eventDuration);
+                PlayerPrefs.SetString("CATPAINT_ENDDATE", endDate.ToString(CultureInfo.InvariantCulture));
                 PlayerPrefs.Save();
                 S_Firebase.Instance.LogCatPawtraitTriggered();
             }
             else
             {
-                endDate = DateTime.Parse(PlayerPrefs.GetString("CATPAINT_ENDDATE"));
+                endDate = DateTime.Parse(PlayerPrefs.GetString("CATPAINT_ENDDATE"), CultureInfo.InvariantCulture);
 
                 if (DateTime.Now <= endDate)
                 {

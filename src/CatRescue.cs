@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -43,6 +44,8 @@ public class CatRescue : MonoBehaviour
     [HideInInspector] public int loseCount;
     [HideInInspector] public int presentIndex;
 
+    private C_CutScene.CutSceneEnded onIntroCutSceneEnded;
+
     private int[] levels = new int[3] { 2, 6, 10 };
     private float timeTick = 1f, timer = 1;
     public static CatRescue Instance 
@@ -68,13 +71,19 @@ public class CatRescue : MonoBehaviour
         C_HomeState.OnHomeStateChanged += CheckIfRescueComplete;
         // Only the intro cutscenes for cat indices 0 to 2 open the event view when they end, so
         // the first button press per cat reaches Show through this handler.
-        C_CutScene.OnCutSceneEnded += _cutSceneId =>
+        onIntroCutSceneEnded = _cutSceneId =>
         {   
             if (_cutSceneId == "EVENTSTART_RESCUECAT#0" || _cutSceneId == "EVENTSTART_RESCUECAT#1" || _cutSceneId == "EVENTSTART_RESCUECAT#2")
             {
                 Show();
             }
         };
+        C_CutScene.OnCutSceneEnded += onIntroCutSceneEnded;
+    }
+    private void OnDestroy()
+    {
+        C_HomeState.OnHomeStateChanged -= CheckIfRescueComplete;
+        C_CutScene.OnCutSceneEnded -= onIntroCutSceneEnded;
     }
     public bool IsEligible()
     {
@@ -120,7 +129,7 @@ public class CatRescue : MonoBehaviour
     /// <summary>
     /// Decides whether the event is running and refreshes the button. The string "0" is the marker
     /// for "no date stored" in both date keys. Dates are saved with ToString and read back with
-    /// DateTime.Parse, so both use the device culture's format.
+    /// DateTime.Parse, both in the invariant culture, so a change of device culture still reads them.
     /// </summary>
     private void CheckEvent()
     {
@@ -143,15 +152,17 @@ public class CatRescue : MonoBehaviour
 
                             TimeSpan timeSpan = (DateTime.Now + TimeSpan.FromDays(eventDuration)) - DateTime.Now;
 
-                            PlayerPrefs.SetString("CATRESCUE_ENDDATE", (DateTime.Now + TimeSpan.FromDays(eventDuration)).ToString());
+                            endDate = DateTime.Now + TimeSpan.FromDays(eventDuration);
+                            PlayerPrefs.SetString("CATRESCUE_ENDDATE", endDate.ToString(CultureInfo.InvariantCulture));
                             // The next-start date is the event length plus the cooldown, both
                             // counted from now. For example, 2 days plus 5 days means the next run
                             // can start no earlier than 7 days after this one began.
-                            PlayerPrefs.SetString("CATRESCUE_NEXTDATE", (DateTime.Now + TimeSpan.FromDays(eventDuration + cooldownDuration)).ToString());
+                            PlayerPrefs.SetString("CATRESCUE_NEXTDATE", (DateTime.Now + TimeSpan.FromDays(eventDuration + cooldownDuration)).ToString(CultureInfo.InvariantCulture));
 
-                            Debug.Log(DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_ENDDATE")));
-                            Debug.Log(DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_NEXTDATE")));
+                            Debug.Log(DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_ENDDATE"), CultureInfo.InvariantCulture));
+                            Debug.Log(DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_NEXTDATE"), CultureInfo.InvariantCulture));
 
+                            loseCount = 0;
                             PlayerPrefs.SetInt("CURRENT_RESCUE_LOSE", 0);
 
                             PlayerPrefs.Save();
@@ -164,7 +175,7 @@ public class CatRescue : MonoBehaviour
                     {
                         // The next-start date stays stored after a run ends. Until it passes, no
                         // new run starts, even on a weekend.
-                        nextDate = DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_NEXTDATE"));
+                        nextDate = DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_NEXTDATE"), CultureInfo.InvariantCulture);
 
                         if (DateTime.Now <= nextDate) isActive = false;
                         else
@@ -175,12 +186,14 @@ public class CatRescue : MonoBehaviour
 
                                 TimeSpan timeSpan = (DateTime.Now + TimeSpan.FromDays(eventDuration)) - DateTime.Now;
 
-                                PlayerPrefs.SetString("CATRESCUE_ENDDATE", (DateTime.Now + TimeSpan.FromDays(eventDuration)).ToString());
-                                PlayerPrefs.SetString("CATRESCUE_NEXTDATE", (DateTime.Now + TimeSpan.FromDays(eventDuration + cooldownDuration)).ToString());
+                                endDate = DateTime.Now + TimeSpan.FromDays(eventDuration);
+                                PlayerPrefs.SetString("CATRESCUE_ENDDATE", endDate.ToString(CultureInfo.InvariantCulture));
+                                PlayerPrefs.SetString("CATRESCUE_NEXTDATE", (DateTime.Now + TimeSpan.FromDays(eventDuration + cooldownDuration)).ToString(CultureInfo.InvariantCulture));
 
-                                Debug.Log(DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_ENDDATE")));
-                                Debug.Log(DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_NEXTDATE")));
+                                Debug.Log(DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_ENDDATE"), CultureInfo.InvariantCulture));
+                                Debug.Log(DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_NEXTDATE"), CultureInfo.InvariantCulture));
 
+                                loseCount = 0;
                                 PlayerPrefs.SetInt("CURRENT_RESCUE_LOSE", 0);
 
                                 PlayerPrefs.Save();
@@ -193,7 +206,7 @@ public class CatRescue : MonoBehaviour
                 }
                 else//# Checking end date here!.
                 {
-                    endDate = DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_ENDDATE"));
+                    endDate = DateTime.Parse(PlayerPrefs.GetString("CATRESCUE_ENDDATE"), CultureInfo.InvariantCulture);
 
                     if (DateTime.Now <= endDate)
                     {
@@ -221,6 +234,8 @@ public class CatRescue : MonoBehaviour
                             PlayerPrefs.SetString("CATRESCUE_ENDDATE", "0");
                             currentProgress = 0;
                             PlayerPrefs.SetInt("CURRENT_RESCUE_PROGRESS", currentProgress);
+                            presentIndex = 0;
+                            PlayerPrefs.SetInt("CURRENT_RESCUE_PRESENT", presentIndex);
                             PlayerPrefs.Save();
 
                             isActive = false;

@@ -162,7 +162,7 @@ public class CatRescueWinningPanel : MonoBehaviour
             // progress 2 reveals index 1.
             if (i >= CatRescue.Instance.currentProgress - 1)
             {
-                levelLabel[i].SetActive(true);
+                levelLabel[i].SetActive(false);
                 questCompleteTickObj[i].SetActive(true);
                 questCompleteTickAnim[i].Play("Appear", 0, 0f);
                 break;

@@ -31,8 +31,8 @@ public class FieldFlyingObjectPool : MonoBehaviour
 
     public void Fly(Vector3 _origin, Vector3 _destination, int _amount, Vector2 _size, Sprite[] sprites, bool _spin = false)
     {
-        // total counts the requested amount, not the number launched, so OnAllReach fires only if
-        // enough idle icons existed.
+        // total starts at the requested amount; after the loop it is cut to the number launched,
+        // so OnAllReach fires even when fewer idle icons existed.
         int total = _amount;
         for (int i = 0; i < flyingObjects.Count; i++)
         {
@@ -56,6 +56,7 @@ public class FieldFlyingObjectPool : MonoBehaviour
                 break;
             }
         }
+        total -= _amount;
     }
 
     public void Fly(Vector3 _origin, Vector3 _destination, int _amount, Vector2 _size, Sprite sprite, bool _spin = false)
@@ -77,6 +78,7 @@ public class FieldFlyingObjectPool : MonoBehaviour
                 break;
             }
         }
+        total -= _amount;
     }
 
     public void FlyBezier(Vector3 _origin, Vector3 _destination, int _amount, Vector2 _size, Sprite[] sprites, bool _spin = false)
@@ -98,6 +100,7 @@ public class FieldFlyingObjectPool : MonoBehaviour
                 break;
             }
         }
+        total -= _amount;
     }
 
     public void FlyBezier(Vector3 _origin, Vector3 _destination, int _amount, Vector2 _size, Sprite sprite, bool _spin = false)
@@ -119,6 +122,7 @@ public class FieldFlyingObjectPool : MonoBehaviour
                 break;
             }
         }
+        total -= _amount;
     }
 
     /// <summary>

@@ -40,8 +40,8 @@ public class FlyingObjectPool : MonoBehaviour {
         // counts down as icons land.
         int total = _amount;
         for (int i = 0; i < flyingObjects.Count; i++) {
-            // Busy icons are skipped. If fewer than _amount are free, fewer fly, but total still
-            // equals _amount, so OnAllReach never fires for that batch.
+            // Busy icons are skipped. If fewer than _amount are free, fewer fly, and total is cut
+            // to that number after the loop, so OnAllReach still fires for that batch.
             if (flyingObjects[i].gameObject.activeInHierarchy) continue;
             flyingObjects[i].Fly(_origin, _destination, UnityEngine.Random.Range(0.4f, 1.1f), _size, sprites, _spin, () => {
                 if (OnReach != null) {
@@ -54,6 +54,7 @@ public class FlyingObjectPool : MonoBehaviour {
             // first launch.
             if (_amount <= 0) break;
         }
+        total -= _amount;
     }
 
     public void Fly(Vector3 _origin, Vector3 _destination, int _amount, Vector2 _size, Sprite sprite, bool _spin = false) {
@@ -69,6 +70,7 @@ public class FlyingObjectPool : MonoBehaviour {
             _amount--;
             if (_amount <= 0) break;
         }
+        total -= _amount;
     }
     #endregion
 
@@ -88,6 +90,7 @@ public class FlyingObjectPool : MonoBehaviour {
             _amount--;
             if (_amount <= 0) break;
         }
+        total -= _amount;
     }
 
     public void FlyBezier(Vector3 _origin, Vector3 _destination, int _amount, Vector2 _size, Sprite sprite, bool _spin = false) {
@@ -103,6 +106,7 @@ public class FlyingObjectPool : MonoBehaviour {
             _amount--;
             if (_amount <= 0) break;
         }
+        total -= _amount;
     }
     #endregion
 

@@ -21,6 +21,11 @@ public class ItemCounter : MonoBehaviour
         Refresh();
     }
 
+    void OnDestroy()
+    {
+        refresh -= Refresh;
+    }
+
     public void Refresh()
     {
         // Guards calls arriving before Awake or after the label is destroyed.

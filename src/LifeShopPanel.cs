@@ -69,6 +69,7 @@ public class LifeShopPanel : MonoBehaviour
             // Coins are deducted and lives refilled before the profile is written, so the saved
             // file holds both changes.
             CurrentUser.main[ItemID.coin] = CurrentUser.main[ItemID.coin] - currentItemPrice;
+            int missingLives = CurrentUser.main[ItemID.lifeslot] - CurrentUser.main[ItemID.life];
             CurrentUser.main.lifeSystem.Refuel();
             UserUtils.WriteProfileOnDevice(CurrentUser.main);
             AudioAssistant.Instance.PlayPurchase();
@@ -77,7 +78,7 @@ public class LifeShopPanel : MonoBehaviour
             // Subscribed only for the flight; FlyHeart removes the handler after 1.5 seconds, so
             // arrivals after that do not trigger it.
             FlyingObjectPool.Instance.OnAllReach += OnHeartReach;
-            StartCoroutine(FlyHeart());
+            StartCoroutine(FlyHeart(missingLives));
         }
         else
         {
@@ -85,9 +86,9 @@ public class LifeShopPanel : MonoBehaviour
             IapStore.Instance.OpenStore();
         }
     }
-    IEnumerator FlyHeart()
+    IEnumerator FlyHeart(int _missingLives)
     {
-        FlyingObjectPool.Instance.Fly(lifeImageRectTransform.position, lifeBarIconRectTransform.position, CurrentUser.main[ItemID.lifeslot] - CurrentUser.main[ItemID.life], new Vector2(120, 120), new[] { lifeSprite }, false);
+        FlyingObjectPool.Instance.Fly(lifeImageRectTransform.position, lifeBarIconRectTransform.position, _missingLives, new Vector2(120, 120), new[] { lifeSprite }, false);
         // This wait must cover the whole flight, or late arrivals miss OnHeartReach.
         yield return new WaitForSeconds(1.5f);
         FlyingObjectPool.Instance.OnAllReach -= OnHeartReach;

@@ -140,9 +140,10 @@ public class S_Audio : MonoBehaviour
         i = 0f;
 
         if (_switchBackAfterFinish) {
-            // Waits the clip length minus one transition so the fade out begins before the clip
-            // ends, e.g. a 10 s clip with a 1 s transition waits 9 s.
-            yield return new WaitForSeconds (_nextClip.length - _transitionDuration);
+            // The clip has already played through the fade in, so this waits the clip length minus
+            // two transitions and the fade out ends with the clip, e.g. a 10 s clip with a 1 s
+            // transition waits 8 s.
+            yield return new WaitForSeconds (_nextClip.length - 2f * _transitionDuration);
 
             while (i < 1f) {
                 i += Time.deltaTime * rate;

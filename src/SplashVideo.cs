@@ -24,7 +24,7 @@ public class SplashVideo : MonoBehaviour
         audioSource.Play();
         yield return new WaitForEndOfFrame();
         if(videoRenderTexture!=null) videoRenderTexture.SetActive(true);
-        yield return new WaitUntil(() => videoPlayer.frame == (long) videoPlayer.frameCount);
+        yield return new WaitUntil(() => videoPlayer.frame >= (long) videoPlayer.frameCount - 1);
     }
 
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -50,7 +51,9 @@ public class LevelsTests
     [Fact]
     public void AWinCountsTheCoinsPaintsOpensThePresentTopsUpTheVaultGivesTheBonusAndTheStar()
     {
-        Game g = Home("CURRENT_LEVEL", 7, "CURRENT_PAINTING_PROGRESS", 1, "CURRENT_BANKVAULT_AMOUNT", 1350);
+        Game g = Home("CURRENT_LEVEL", 7, "CURRENT_PAINTING_PROGRESS", 1, "CURRENT_BANKVAULT_AMOUNT", 1350, "Stars", 4);
+        int starChange = 0;
+        C_Currency.Instance.OnStarChanged += c => starChange = c;
         Win(g, 5);
         Assert.Contains("[text] Canvas/HomeView/TownUi/Play/Level: 8", g.Output);
         Assert.Equal(new[] { "Do Get Coin", "Do Painting", "Open Reward", "Do Bank Vault", "Do Level Bonus", "Do Congrat", "Hide Winning Panel" },
@@ -60,7 +63,8 @@ public class LevelsTests
         Assert.Contains("Tap to open present!", printed);
         Assert.Contains("[text] Canvas/WinningPanel/Panel/BankVaultStrip/Amount: 1500", printed);
         Assert.Contains("[text] Canvas/Coins: 960", printed);
-        Assert.Contains("[text] Canvas/Stars: 1", printed);
+        Assert.Contains("[text] Canvas/Stars: 5", printed);
+        Assert.Equal(1, starChange);
         Assert.Equal(2, CatPainting.Instance.currentProgress);
         Assert.Empty(Runtime.Errors);
     }
@@ -189,10 +193,40 @@ public class LevelsTests
         Assert.Contains("Tap to open present!", printed);
         Assert.Equal(1, PlayerPrefs.GetInt("EVENTEND_RESCUECAT#1"));
         Assert.Equal(2, PlayerPrefs.GetInt("CURRENT_RESCUE_INDEX"));
+        Assert.Equal(0, PlayerPrefs.GetInt("CURRENT_RESCUE_PRESENT"));
         // Its end scene asks for the rescued cat's name.
         Assert.Contains("PromptTitle: Name The Cat", g.Run("click DialogueNext", "click DialogueNext"));
         Assert.Contains("Sentence: Welcome to the family, Pip!", g.Run("type CatName Pip", "click ConfirmName"));
         Assert.DoesNotContain("[button] CatRescue", g.Run("show"));
+    }
+
+    // Stored end dates still read after the device's region changes (here to one with the Buddhist calendar).
+    [Fact]
+    public void TheEventsKeepTheirRunsWhenTheDeviceRegionChanges()
+    {
+        Game g = Home("CURRENT_LEVEL", 12, "CATRESCUE_ENDDATE", DateTime.Now.AddDays(1).ToString(CultureInfo.InvariantCulture),
+            "CURRENT_RESCUE_PROGRESS", 4, "CURRENT_PAINTING_PROGRESS", 3);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("th-TH");
+        try
+        {
+            Assert.Contains("Progress: 4/10", g.Run("click Play", "wait 1", "click CloseLevel", "wait 1", "show"));
+            Assert.Equal(3, CatPainting.Instance.currentProgress);
+            Assert.Empty(Runtime.Errors);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    // The game's only scene load, from the title, run again: the events leave no handler of the old scene behind.
+    [Fact]
+    public void TheEventsLeaveNoHandlersWhenTheGameSceneLoadsAgain()
+    {
+        Game g = Home("CURRENT_LEVEL", 12, "CATRESCUE_ENDDATE", Tomorrow);
+        Runtime.LoadScene("Title");
+        g.Run("wait 1", "click Play", "wait 2");
+        Delegate[] handlers = new[] { (typeof(C_CutScene), "OnCutSceneEnded"), (typeof(C_HomeState), "OnHomeStateChanged") }
+            .SelectMany(e => ((Delegate)e.Item1.GetField(e.Item2, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).GetInvocationList()).ToArray();
+        Assert.DoesNotContain(handlers, h => (h.Target is CatRescue || h.Target is CatPainting) && (UnityEngine.Object)h.Target == null);
     }
 
     [Fact]

@@ -91,7 +91,10 @@ public class ShopsTests
         string shown = g.Run("click Lives", "wait 1", "show");
         Assert.Contains("[text] Canvas/LifeShopPanel/Panel/ItemTitle: " + title, shown);
         Assert.Equal(lives < 5, shown.Contains("[button] BuyLife"));
-        g.Run("click BuyLife", "wait 2");
+        g.Run("click BuyLife");
+        // A heart flies for each life the refill adds.
+        Assert.Equal(livesLeft - lives, Runtime.AllObjects().Count(o => o.name == "FlyingObject" && o.activeSelf));
+        g.Run("wait 2");
         Assert.Equal(coinsLeft, CurrentUser.main[ItemID.coin]);
         Assert.Equal(livesLeft, CurrentUser.main[ItemID.life]);
         Assert.Equal(coinsShort, Active("Canvas/CoinStore"));
@@ -130,6 +133,26 @@ public class ShopsTests
         Assert.False(Active(panel));
         Assert.Equal(vault, PlayerPrefs.GetInt("CURRENT_BANKVAULT_AMOUNT"));
         Assert.Empty(Runtime.Errors);
+    }
+
+    // A pack bought while the last pack's icons still fly, at home and in a level: each flight reports that all arrived.
+    [Fact]
+    public void APackBoughtWhileIconsStillFlyReportsItsArrival()
+    {
+        Game g = Home();
+        int home = 0, field = 0;
+        FlyingObjectPool.Instance.OnAllReach += () => home++;
+        FieldFlyingObjectPool.Instance.OnAllReach += () => field++;
+        void Buy(params string[] packs)
+        {
+            foreach (string pack in packs) { UnityPurchasing.PayNextPurchaseForTest(); g.Run("click " + pack); }
+            g.Run("wait 2");
+        }
+        g.Run("click CoinStore");
+        Buy("neko3_1000coin", "neko3_starterpack");
+        g.Run("click Play", "wait 1", "click StartLevel", "click FieldStore");
+        Buy("neko3_starterpack", "neko3_starterpack");
+        Assert.Equal(new[] { 2, 2 }, new[] { home, field });
     }
 
     [Fact]
