@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -99,7 +100,7 @@ public class BankVault : MonoBehaviour
     public void CheckEvent()
     {
         // "0" is the sentinel for no deal running; any other value is a date written with
-        // DateTime.ToString and read back with DateTime.Parse.
+        // DateTime.ToString and read back with DateTime.Parse, both in the invariant culture.
         string endDateString = PlayerPrefs.GetString("BANKVAULT_ENDDATE", "0");
 
         if (currentLevel >= requiredLevel)
@@ -117,7 +118,7 @@ public class BankVault : MonoBehaviour
                     if (DateTime.Today.DayOfWeek == DayOfWeek.Friday || DateTime.Today.DayOfWeek == DayOfWeek.Saturday)
                     {
                         isEventActive = true;
-                        PlayerPrefs.SetString("BANKVAULT_ENDDATE", (DateTime.Now + TimeSpan.FromDays(eventDuration)).ToString());
+                        PlayerPrefs.SetString("BANKVAULT_ENDDATE", (DateTime.Now + TimeSpan.FromDays(eventDuration)).ToString(CultureInfo.InvariantCulture));
                         PlayerPrefs.Save();
                     }
                     else
@@ -127,7 +128,7 @@ public class BankVault : MonoBehaviour
                 }
                 else
                 {
-                    endDate = DateTime.Parse(PlayerPrefs.GetString("BANKVAULT_ENDDATE"));
+                    endDate = DateTime.Parse(PlayerPrefs.GetString("BANKVAULT_ENDDATE"), CultureInfo.InvariantCulture);
 
                     if (DateTime.Now <= endDate)
                     {

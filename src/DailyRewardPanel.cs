@@ -103,13 +103,13 @@ public class DailyRewardPanel : MonoBehaviour
     public bool CheckDate()//true update,false not update
     {
         // "0" marks a player who has never been due; saved dates are DateTime.Today.ToString(),
-        // parsed back with TryParse.
+        // parsed back with TryParse, both in the invariant culture.
         string strDate = PlayerPrefs.GetString("DAILYREWARDDATE", "0");
 
         //This is first time claiming daily reward
         if(strDate == "0")
         {
-            PlayerPrefs.SetString("DAILYREWARDDATE", System.DateTime.Today.ToString());
+            PlayerPrefs.SetString("DAILYREWARDDATE", System.DateTime.Today.ToString(System.Globalization.CultureInfo.InvariantCulture));
             PlayerPrefs.Save();
             currentDay = 0;
             // Slots before currentDay are uncovered as already claimed; currentDay and later stay
@@ -129,7 +129,7 @@ public class DailyRewardPanel : MonoBehaviour
         }
 
         //This is not first time claiming daily reward
-        if(System.DateTime.TryParse(strDate, out System.DateTime lastClaimedDay))
+        if(System.DateTime.TryParse(strDate, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out System.DateTime lastClaimedDay))
         {
             System.DateTime currentDate = System.DateTime.Today;
             System.TimeSpan diff = currentDate.Subtract(lastClaimedDay);
@@ -141,7 +141,7 @@ public class DailyRewardPanel : MonoBehaviour
             // Exactly one day later continues the streak from the saved index.
             if(diff.Days==1)
             {
-                PlayerPrefs.SetString("DAILYREWARDDATE", currentDate.ToString());
+                PlayerPrefs.SetString("DAILYREWARDDATE", currentDate.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 PlayerPrefs.Save();
                 currentDay = PlayerPrefs.GetInt("DAILYREWARD", 0);
                 for (int i = 0; i < rewardCoverObj.Length; i++)
@@ -160,7 +160,7 @@ public class DailyRewardPanel : MonoBehaviour
             // A gap of two or more days restarts at day 0.
             if(diff.Days>1)
             {
-                PlayerPrefs.SetString("DAILYREWARDDATE", currentDate.ToString());
+                PlayerPrefs.SetString("DAILYREWARDDATE", currentDate.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 PlayerPrefs.Save();
                 currentDay = 0;
                 for (int i = 0; i < rewardCoverObj.Length; i++)

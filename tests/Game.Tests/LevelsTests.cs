@@ -9,7 +9,7 @@ using Xunit;
 public class LevelsTests
 {
     const string Profile = "{\"items\":[500,5,5,0,3,0,3,3,0,0],\"scores\":[],\"lifeTimer\":0}";
-    static readonly string Tomorrow = DateTime.Now.AddDays(1).ToString();
+    static readonly string Tomorrow = DateTime.Now.AddDays(1).ToString(CultureInfo.InvariantCulture);
     static readonly string[] StepLines = { "Do Get Coin", "Do Painting", "Open Reward", "Do Cat Rescue", "Do Bank Vault", "Do Level Bonus", "Do Congrat", "Hide Winning Panel" };
 
     static Game Home(params object[] prefs) => Game.AtHome(new object[] { "INTRO_WATCHED", 1, "PROFILE", Profile }.Concat(prefs).ToArray());
@@ -187,7 +187,7 @@ public class LevelsTests
     public void TheTenthRescueWinPlaysTheEndCutSceneAndMovesToTheNextCat()
     {
         Game g = Home("CURRENT_LEVEL", 12, "CATRESCUE_ENDDATE", Tomorrow, "CURRENT_RESCUE_PROGRESS", 9, "CURRENT_RESCUE_PRESENT", 2,
-            "CURRENT_RESCUE_INDEX", 1, "CATRESCUE_INTRO_WATCHED#1", 1);
+            "CURRENT_RESCUE_INDEX", 1, "CATRESCUE_INTRO_WATCHED#1", 1, "CATRESCUE_NEXTDATE", Tomorrow);
         g.Run("click CatRescue", "wait 1", "click StartLevel", "win 5");
         Assert.Equal(new[] { "Do Get Coin", "Do Cat Rescue", "Open Reward", "Hide Winning Panel" }, Steps(g, "RescueContinue", out string printed));
         Assert.Contains("Tap to open present!", printed);
@@ -204,13 +204,15 @@ public class LevelsTests
     [Fact]
     public void TheEventsKeepTheirRunsWhenTheDeviceRegionChanges()
     {
-        Game g = Home("CURRENT_LEVEL", 12, "CATRESCUE_ENDDATE", DateTime.Now.AddDays(1).ToString(CultureInfo.InvariantCulture),
-            "CURRENT_RESCUE_PROGRESS", 4, "CURRENT_PAINTING_PROGRESS", 3);
+        Game g = Home("CURRENT_LEVEL", 12, "CATRESCUE_ENDDATE", Tomorrow,
+            "CURRENT_RESCUE_PROGRESS", 4, "CURRENT_PAINTING_PROGRESS", 3, "CURRENT_BANKVAULT_AMOUNT", 1500, "BANKVAULT_ENDDATE", Tomorrow);
         CultureInfo culture = CultureInfo.CurrentCulture;
         CultureInfo.CurrentCulture = new CultureInfo("th-TH");
         try
         {
-            Assert.Contains("Progress: 4/10", g.Run("click Play", "wait 1", "click CloseLevel", "wait 1", "show"));
+            string home = g.Run("click Play", "wait 1", "click CloseLevel", "wait 1", "show");
+            Assert.Contains("Progress: 4/10", home);
+            Assert.Contains("VaultDeal: Deal!", home);
             Assert.Equal(3, CatPainting.Instance.currentProgress);
             Assert.Empty(Runtime.Errors);
         }

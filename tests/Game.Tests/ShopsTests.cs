@@ -23,7 +23,7 @@ public class ShopsTests
 
     static bool Flying() => Runtime.AllObjects().Any(o => o.name == "FlyingObject" && o.activeSelf);
 
-    static string DaysAgo(int days) => DateTime.Today.AddDays(-days).ToString();
+    static string DaysAgo(int days) => DateTime.Today.AddDays(-days).ToString(System.Globalization.CultureInfo.InvariantCulture);
 
     [Fact]
     public void TodaysRewardIsGrantedFliesToTheCoinBarAndThePanelCloses()
@@ -38,7 +38,7 @@ public class ShopsTests
         g.Run("wait 4");
         Assert.False(Active("Canvas/DailyReward/Panel"));
         Assert.Equal(1, PlayerPrefs.GetInt("DAILYREWARD"));
-        Assert.Equal(DateTime.Today.ToString(), PlayerPrefs.GetString("DAILYREWARDDATE"));
+        Assert.Equal(DaysAgo(0), PlayerPrefs.GetString("DAILYREWARDDATE"));
         Assert.Empty(Runtime.Errors);
     }
 
