@@ -110,8 +110,8 @@ public class C_CutScene : MonoBehaviour
 
     private bool dialogueEnded = false;
     /// <summary>
-    /// Index into sequenceDone of the dialogue being waited on. It is set before StartDialogue so
-    /// the end handler marks the right slot.
+    /// Index into sequenceDone of the dialogue being waited on, or -1 when none is. It is set before
+    /// StartDialogue so the end handler marks the right slot.
     /// </summary>
     private int currentDialogueSequenceDoneIndex = -1;
 
@@ -257,17 +257,16 @@ public class C_CutScene : MonoBehaviour
                 {
                     case CutSceneSequenceType.CharacterAnimation:
                     case CutSceneSequenceType.MiscAnimation:
-                        // The step is skipped when objs[1] is null, and no done flag is added for
-                        // it. When the Animator is missing, a false flag is added but no timer is
-                        // started, so the group never finishes.
-                        if (cutScene.cutSceneSequencesList[i].cutSceneSequenceList[j].objs[1] != null)
+                        // The step is skipped when objs[0] or objs[1] is null, or when the character
+                        // has no Animator, and no done flag is added for it.
+                        if (cutScene.cutSceneSequencesList[i].cutSceneSequenceList[j].objs[0] != null && cutScene.cutSceneSequencesList[i].cutSceneSequenceList[j].objs[1] != null)
                         {
-                            sequenceDone.Add( false );
                             var _character = cutScene.cutSceneSequencesList[i].cutSceneSequenceList[j].objs[0] as GameObject;
                             var _charAnim = _character.GetComponentInChildren<Animator>();
                             var _animationClip = cutScene.cutSceneSequencesList[i].cutSceneSequenceList[j].objs[1] as AnimationClip;
                             if (_charAnim != null )
                             {
+                                sequenceDone.Add( false );
                                 // These two named characters blend over 1 second; all others blend
                                 // over 0.05 seconds.
                                 if( _character.name != "Bobby" && _character.name != "Carlos")
@@ -337,6 +336,11 @@ public class C_CutScene : MonoBehaviour
                         break;
 
                     case CutSceneSequenceType.CharacterMovement:
+                        // A step naming no known character is skipped.
+                        if (cutScene.cutSceneSequencesList[i].cutSceneSequenceList[j].objs[0] == null)
+                        {
+                            break;
+                        }
                         sequenceDone.Add( false );
                         ( cutScene.cutSceneSequencesList[i].cutSceneSequenceList[j].objs[0] as GameObject ).SetActive( true );
                         // The character is activated before the move, so a hidden character can
@@ -356,12 +360,16 @@ public class C_CutScene : MonoBehaviour
 
                         break;
                     case CutSceneSequenceType.Dialogue:
+                        // A dialogue still showing is replaced by this one, so its step is done.
+                        if (currentDialogueSequenceDoneIndex >= 0)
+                        {
+                            dialogueEnded_StopWaiting( null );
+                        }
                         sequenceDone.Add( false );
                         currentDialogueSequenceDoneIndex = sequenceDone.Count - 1;
                         var _key = string.Format( "{0}_{1}", cutScene.id, _currentDialogueIndex );
                         // Subscribes on each Dialogue step; the handler removes itself after one
-                        // end event. Only one dialogue index is tracked, so two dialogues in one
-                        // group would share it.
+                        // end event, so only one dialogue index is tracked at a time.
                         C_Dialogue.OnDialogueEnded += dialogueEnded_StopWaiting;
 
                         DialogueC.StartDialogue( _key );
@@ -566,9 +574,8 @@ public class C_CutScene : MonoBehaviour
 
         if (_duration == null)
         {
-            // Waits until the agent reports zero remaining distance. A stopping distance above
-            // zero could keep this loop running forever.
-            while (_navMeshAgent.remainingDistance > 0)
+            // Waits until the agent is within its stopping distance of the end point.
+            while (_navMeshAgent.remainingDistance > _navMeshAgent.stoppingDistance)
             {
                 yield return null;
             }
@@ -581,7 +588,7 @@ public class C_CutScene : MonoBehaviour
             yield return new WaitForSeconds( _duration.Duration );
             sequenceDone[_sequenceIndex] = true;
 
-            while (_navMeshAgent.remainingDistance > 0)
+            while (_navMeshAgent.remainingDistance > _navMeshAgent.stoppingDistance)
             {
                 yield return null;
             }
@@ -610,6 +617,7 @@ public class C_CutScene : MonoBehaviour
     {
         // Unsubscribes so the next Dialogue step's subscription is the only live one.
         sequenceDone[currentDialogueSequenceDoneIndex] = true;
+        currentDialogueSequenceDoneIndex = -1;
         C_Dialogue.OnDialogueEnded -= dialogueEnded_StopWaiting;
     }
 

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using NS_CutScene;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Builds every cut scene from the "JsonData/CutScene" data at Awake and keeps them for the whole
@@ -37,11 +38,12 @@ public class DB_CutScene : MonoBehaviour
         else if (Instance != this)
         {
             Destroy(gameObject);
+            // A duplicate reads no data, so it makes no text or duration objects.
+            return;
         }
 
         // Needs CameraHolder to be awake first; camera movement steps all point at this object.
         townCamera = CameraHolder.Instance.townCamera.gameObject;
-        // A duplicate instance still reads the data before it is destroyed.
         ReadJsonData();
     }
 
@@ -185,9 +187,9 @@ public class DB_CutScene : MonoBehaviour
                 string[] csesArray = cutSceneSequences.Split('|');
                 foreach (var item_cse in csesArray)
                 {
-                    // Line breaks are stripped so scripts can be wrapped across lines in the data
-                    // file.
-                    string cse = item_cse.Replace("\n", string.Empty);
+                    // Line breaks, Windows ones too, are stripped so scripts can be wrapped across
+                    // lines in the data file.
+                    string cse = item_cse.Replace("\r", string.Empty).Replace("\n", string.Empty);
                     
                     D_CutSceneSequence d_CutSceneSequence = new D_CutSceneSequence();
                     d_CutSceneSequence.objs = new List<Object>();
@@ -200,8 +202,9 @@ public class DB_CutScene : MonoBehaviour
 
                             d_CutSceneSequence.type = CutSceneSequenceType.Delay;
                             float delTime = 0.0f;
-                            // A bad number keeps 0, and a bare "Delay" also gets duration 0.
-                            if (cseArgs.Length == 2 && !float.TryParse(cseArgs[1], out delTime))
+                            // A bad number keeps 0, and a bare "Delay" also gets duration 0. Numbers are
+                            // read with a dot, whatever the device's culture.
+                            if (cseArgs.Length == 2 && !float.TryParse(cseArgs[1], NumberStyles.Float, CultureInfo.InvariantCulture, out delTime))
                             {
                                 hasDebug = true;
                                 debugLog.Add("<color=red>Weird Parameters for CutSceneSequence Type:Delay</color> <color=blue>" + cseArgs[1] + "</color>");
@@ -221,8 +224,8 @@ public class DB_CutScene : MonoBehaviour
 
                             d_CutSceneSequence.type = CutSceneSequenceType.CameraFollow;
 
-                            // Throws NullReferenceException if no character has that name.
-                            d_CutSceneSequence.objs.Add(GetCharacter(cseArgs[1]).gameObject);
+                            // Holds null if no character has that name, and the step is then skipped.
+                            d_CutSceneSequence.objs.Add(GetCharacter(cseArgs[1]));
 
                             break;
 
@@ -230,7 +233,8 @@ public class DB_CutScene : MonoBehaviour
 
                             d_CutSceneSequence.type = CutSceneSequenceType.CharacterMovement;
 
-                            d_CutSceneSequence.objs.Add(GetCharacter(cseArgs[1]).gameObject);
+                            // Holds null if no character has that name, and the step is then skipped.
+                            d_CutSceneSequence.objs.Add(GetCharacter(cseArgs[1]));
 
                             if (cutSceneHolder != null)
                             {
@@ -248,8 +252,13 @@ public class DB_CutScene : MonoBehaviour
                             // reads as having no duration.
                             if (cseArgs.Length == 3)
                             {
-                                // float.Parse throws on a bad number and stops the whole load.
-                                float time = float.Parse(cseArgs[2]);
+                                // A bad number is reported and keeps 0, as for Delay.
+                                float time = 0.0f;
+                                if (!float.TryParse(cseArgs[2], NumberStyles.Float, CultureInfo.InvariantCulture, out time))
+                                {
+                                    hasDebug = true;
+                                    debugLog.Add("<color=red>Weird Parameters for CutSceneSequence Type:Move</color> <color=blue>" + cseArgs[2] + "</color>");
+                                }
                                 d_CutSceneSequence.objs.Add(GetCutSceneDuration(time));
                             }
                             else
@@ -277,11 +286,13 @@ public class DB_CutScene : MonoBehaviour
                                 charMovementIndex["Camera"]++;
                             }
 
-                            // Without a time argument the camera move lasts 1 second.
+                            // Without a time argument the camera move lasts 1 second; a bad number is
+                            // reported and gives 0, as for Delay.
                             float time_CamMov = 1f;
-                            if (cseArgs.Length == 2)
+                            if (cseArgs.Length == 2 && !float.TryParse(cseArgs[1], NumberStyles.Float, CultureInfo.InvariantCulture, out time_CamMov))
                             {
-                                time_CamMov = float.Parse(cseArgs[1]);
+                                hasDebug = true;
+                                debugLog.Add("<color=red>Weird Parameters for CutSceneSequence Type:CameraMovement</color> <color=blue>" + cseArgs[1] + "</color>");
                             }
 
                             d_CutSceneSequence.objs.Add(GetCutSceneDuration(time_CamMov));
@@ -293,7 +304,8 @@ public class DB_CutScene : MonoBehaviour
                             d_CutSceneSequence.type = CutSceneSequenceType.CharacterAnimation;
 
                             d_CutSceneSequence.objs.Add(GetCharacter(cseArgs[1]));
-                            d_CutSceneSequence.objs.Add(GetAnimationClip(cseArgs[2]));
+                            // Without a clip argument the clip slot is null, and the step is skipped.
+                            d_CutSceneSequence.objs.Add(cseArgs.Length > 2 ? GetAnimationClip(cseArgs[2]) : null);
 
                             // A duration that fails to parse is left out instead of being
                             // reported.
@@ -301,7 +313,7 @@ public class DB_CutScene : MonoBehaviour
                             {
                                 float animationDuration = 0.0f;
 
-                                if (float.TryParse(cseArgs[3], out animationDuration))
+                                if (float.TryParse(cseArgs[3], NumberStyles.Float, CultureInfo.InvariantCulture, out animationDuration))
                                 {
                                     d_CutSceneSequence.objs.Add(GetCutSceneDuration(animationDuration));
                                 }

@@ -115,9 +115,9 @@ public class DB_Dialogue : MonoBehaviour
 
             dialogue.characterPositions = data.characterPositions;
 
-            // Newlines are stripped before splitting, so line breaks in the JSON never become part
-            // of the spoken text.
-            data.sentences = data.sentences.Replace("\n", string.Empty);
+            // Newlines, Windows ones too, are stripped and the ends trimmed before splitting, so line
+            // breaks in the JSON never become part of the spoken text or a block of their own.
+            data.sentences = data.sentences.Replace("\r", string.Empty).Replace("\n", string.Empty).Trim();
             // RemoveEmptyEntries drops the empty block left by a trailing or doubled "||".
             string[] sentences = data.sentences.Split(new[] { "||" }, StringSplitOptions.RemoveEmptyEntries);
             dialogue.sentences = new D_Sentence[sentences.Length];

@@ -53,13 +53,13 @@ public class DialogueCharacterPortrait : MonoBehaviour
         CharacterRef = _character;
 
         nameGo.SetActive(false);
+        townModelAnimator = null;
 
         if (model != null)
         {
             Destroy(model);
             faceController = null;
             modelAnimator = null;
-            townModelAnimator = null;
         }
 
         if (CharacterRef != null)

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using NS_CutScene;
 using NS_DialogueCharacter;
@@ -98,6 +100,57 @@ public class HomeStoryTests
         Assert.False(GameObject.Find("Town/Toolbox"));
         Assert.Contains("Task2/Title: Find a friend for Whiskers", g.Run("click Quest"));
         Assert.Empty(Runtime.Errors);
+    }
+
+    // The Game scene reads the story data as it loads: a start on changed copies of the data files (put back after),
+    // on a device that writes numbers with a comma.
+    static Game HomeWith(int stars, params (string file, string from, string to)[] changes)
+    {
+        Dictionary<string, string> saved = new Dictionary<string, string>();
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            foreach ((string file, string from, string to) in changes)
+            {
+                string path = Path.Combine(Resources.Root, "JsonData", file + ".json"), text = File.ReadAllText(path);
+                saved.TryAdd(path, text);
+                Assert.Contains(from, text);
+                File.WriteAllText(path, text.Replace(from, to));
+            }
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            return Home(stars);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+            foreach (KeyValuePair<string, string> file in saved) File.WriteAllText(file.Key, file.Value);
+        }
+    }
+
+    // Steps naming no character or clip are skipped, a bad number is reported, dot decimals and Windows line ends read right.
+    [Fact]
+    public void OddStoryDataIsSkippedOrReportedAndTheSceneStillPlays()
+    {
+        Game g = HomeWith(1, ("CutScene", "Move,Betty|CameraMovement,2||Animate,Betty,Sweep,2|", "Move,Betty,x|CameraMovement,0.5|CameraFollow,Nobody"
+            + "|Move,Nobody||Animate,Betty|Animate,Nobody,Sweep|Delay,0.5|Animate,Betty,Sweep,2|"), ("CutScene", "Top||Dialogue\"", "Top||Dialogue\\r\\n\""),
+            ("Dialogue", "still stuck.\"", "still stuck.|| \\r\\n\""));
+        Assert.Equal(new[] { "Weird Parameters for CutSceneSequence Type:Move x" }, g.Output.Split('\n').Where(l => l.StartsWith("Weird")));
+        Assert.Contains("Sentence: The porch looks much better now.", g.Run("click Quest", "click DoTask1", "wait 13"));
+        Assert.Contains("Sentence: But that old door is still stuck.", g.Run("click DialogueNext"));
+        g.Run("click DialogueNext", "wait 1");
+        Assert.True(GameObject.Find("Canvas/HomeView/TownUi"));
+        Assert.Empty(Runtime.Errors);
+    }
+
+    // A second dialogue in one group replaces the first, and the group ends with it.
+    [Fact]
+    public void ADialogueStartedOverAnotherInItsGroupEndsThatGroup()
+    {
+        Game g = HomeWith(0, ("CutScene", "\"Dialogue||CameraFollow,Bobby|Move,Bobby,3||Position,Bobby|Delay,1||Dialogue\"", "\"Dialogue|Dialogue\""));
+        g.Run("type DebugInput S2_OpenTheDoor", "click DebugCutScene", "wait 1");
+        Assert.False(GameObject.Find("Canvas/HomeView/TownUi"));
+        g.Run("click DialogueSkip", "wait 1");
+        Assert.True(GameObject.Find("Canvas/HomeView/TownUi"));
     }
 
     [Fact]
