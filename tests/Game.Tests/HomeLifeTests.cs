@@ -106,17 +106,19 @@ public class HomeLifeTests
         Assert.Empty(Runtime.Errors);
     }
 
-    // Back to the title and Play again: the first Game scene's objects leave the registries and the task event.
+    // Back to the title and Play again: the first Game scene's objects leave the registries and the static events.
     [Fact]
     public void AGameSceneLoadedAgainKeepsNoneOfTheFirstOnesObjects()
     {
         Game g = Home();
-        Func<int> taskHandlers = () => ((Delegate)typeof(DB_Task).GetField("OnTaskDataLoaded",
-            System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).GetInvocationList().Length;
-        int handlers = taskHandlers();
+        Func<Type, string, Delegate[]> handlers = (t, e) => ((Delegate)t.GetField(e,
+            System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).GetInvocationList();
+        int taskHandlers = handlers(typeof(DB_Task), "OnTaskDataLoaded").Length;
         Runtime.LoadScene("Title");
         Assert.DoesNotContain("duplicated id", g.Run("wait 1", "click Play", "wait 2"));
-        Assert.Equal(handlers, taskHandlers());
+        Assert.Equal(taskHandlers, handlers(typeof(DB_Task), "OnTaskDataLoaded").Length);
+        Assert.DoesNotContain(handlers(typeof(C_CutScene), "OnCutSceneEnded").Concat(handlers(typeof(C_HomeState), "OnHomeStateChanged")),
+            h => h.Target is UnityEngine.Object o && o == null);
         Assert.True(UiFollowTarget.GetTarget("Betty"));
         Assert.All(NewItem.newItemsByCutSceneId["S1_SweepThePorch"], item => Assert.True(item));
     }

@@ -219,18 +219,6 @@ public class LevelsTests
         finally { CultureInfo.CurrentCulture = culture; }
     }
 
-    // The game's only scene load, from the title, run again: the events leave no handler of the old scene behind.
-    [Fact]
-    public void TheEventsLeaveNoHandlersWhenTheGameSceneLoadsAgain()
-    {
-        Game g = Home("CURRENT_LEVEL", 12, "CATRESCUE_ENDDATE", Tomorrow);
-        Runtime.LoadScene("Title");
-        g.Run("wait 1", "click Play", "wait 2");
-        Delegate[] handlers = new[] { (typeof(C_CutScene), "OnCutSceneEnded"), (typeof(C_HomeState), "OnHomeStateChanged") }
-            .SelectMany(e => ((Delegate)e.Item1.GetField(e.Item2, System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).GetInvocationList()).ToArray();
-        Assert.DoesNotContain(handlers, h => (h.Target is CatRescue || h.Target is CatPainting) && (UnityEngine.Object)h.Target == null);
-    }
-
     [Fact]
     public void PaintingMilestonesAreTwoSixAndTwelve()
     {
