@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GameCore;
+using Yurowm.GameCore;
 
 [RequireComponent(typeof(Button))]
 public class ButtonSound : MonoBehaviour

@@ -1,6 +1,6 @@
 using System.Collections;
 using UnityEngine;
-using Solsalor.GameCore;
+using Yurowm.GameCore;
 
 internal class ExtraMovesBooster : ISingleUseBooster 
 {

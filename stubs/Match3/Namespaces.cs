@@ -1,4 +1,2 @@
-// Stand-in for the match-3 engine's namespaces: the game's scripts import them, the stand-in's types live in the global namespace.
+// Stand-in for the match-3 engine's namespace: the game's scripts import it, the stand-in's types live in the global namespace.
 namespace Yurowm.GameCore { }
-namespace GameCore { }
-namespace Solsalor.GameCore { }
