@@ -98,14 +98,14 @@ public class AdMobService : MonoBehaviour
 
             // Each failed load requests again on the same instance, with no delay between
             // attempts.
-            this.InterstitialAd.OnAdFailedToLoad += (obj, sender) =>
+            this.InterstitialAd.OnAdFailedToLoad += (sender, args) =>
             {
                 RequestInterstitialAd();
             };
 
             // Handlers are attached only to this new instance, so the destroyed one keeps none of
             // them.
-            this.InterstitialAd.OnAdClosed += (obj, sender) =>
+            this.InterstitialAd.OnAdClosed += (sender, args) =>
             {
                 // 広告閉じたらインスタンス破棄
                 InitialiseInterstitialAd();
@@ -183,12 +183,12 @@ public class AdMobService : MonoBehaviour
 
             this.MenuInterstitialAd = new InterstitialAd(menuInterstitialAdId);
 
-            this.MenuInterstitialAd.OnAdFailedToLoad += (obj, sender) =>
+            this.MenuInterstitialAd.OnAdFailedToLoad += (sender, args) =>
             {
                 RequestMenuInterstitialAd();
             };
 
-            this.MenuInterstitialAd.OnAdClosed += (obj, sender) =>
+            this.MenuInterstitialAd.OnAdClosed += (sender, args) =>
             {
                 // 広告閉じたらインスタンス破棄
                 InitialiseMenuInterstitialAd();
@@ -241,13 +241,13 @@ public class AdMobService : MonoBehaviour
 
             // The rewarded ad is one shared SDK instance that is kept and reloaded rather than
             // rebuilt, so the ad id travels with each request.
-            this.RewardBasedVideoAd.OnAdFailedToLoad += (obj, sender) =>
+            this.RewardBasedVideoAd.OnAdFailedToLoad += (sender, args) =>
             {
                 // 失敗したら、リクエスト
                 RequestRewardBasedVideoAd();
             };
 
-            this.RewardBasedVideoAd.OnAdClosed += (obj, sender) =>
+            this.RewardBasedVideoAd.OnAdClosed += (sender, args) =>
             {
                 // 閉じたら次の広告をリクエスト
                 RequestRewardBasedVideoAd();

@@ -124,14 +124,13 @@ public class DB_CutScene : MonoBehaviour
             // first position marker.
             if (item.characterList.Length > 0)
             {
-                // Despite the name, true means the group is kept; an empty name stops the loop and
-                // drops the whole opening group.
-                bool isError = true;
+                // An empty name stops the loop and drops the whole opening group.
+                bool keepPositionGroup = true;
                 foreach (var charName in item.characterList)
                 {
                     if (charName == string.Empty)
                     {
-                        isError = false;
+                        keepPositionGroup = false;
                         break;
                     }
 
@@ -171,7 +170,7 @@ public class DB_CutScene : MonoBehaviour
                 }
 
                 // Added before the scripted groups, so it always comes first.
-                if (isError) d_CutScene.cutSceneSequencesList.Add(positionCSS);
+                if (keepPositionGroup) d_CutScene.cutSceneSequencesList.Add(positionCSS);
             }
             
             // Cut Scene Sequences

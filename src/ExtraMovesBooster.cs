@@ -20,7 +20,7 @@ internal class ExtraMovesBooster : ISingleUseBooster
         yield return new WaitForSeconds(0.1f);
         
         // Counts moves not yet added. It drops on arrival for effects, or immediately without one.
-        int complete = count;
+        int pending = count;
         
         while (count > 0)
         {
@@ -35,14 +35,14 @@ internal class ExtraMovesBooster : ISingleUseBooster
                 instance.onReach = () =>
                 {
                     SessionInfo.current.AddMove();
-                    complete--;
+                    pending--;
                 };
                 instance.Play();
             }
             else
             {
                 SessionInfo.current.AddMove();
-                complete--;
+                pending--;
             }
             
             // Spacing between moves, so the default 5 moves take about one second to launch.
@@ -51,7 +51,7 @@ internal class ExtraMovesBooster : ISingleUseBooster
         
         // Keeps the booster running until every flying effect has called onReach, checking once
         // per frame.
-        while (complete > 0)
+        while (pending > 0)
             yield return 0;
     }
 }

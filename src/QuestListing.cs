@@ -27,8 +27,8 @@ public class QuestListing : MonoBehaviour {
     questTitle.text = SpecialNames.ReplaceSpecialName(questRef.description);
 
     // One star cost per part; completed indexes the cost of the next part.
-    int questCompleteCount = questRef.starCosts.Length;
-    if (questRef.completed < questCompleteCount) {
+    int partCount = questRef.starCosts.Length;
+    if (questRef.completed < partCount) {
       int cost = questRef.starCosts[questRef.completed];
       // Costs are 1-based into the sprite array: cost 3 uses doItSprites[2].
       if (cost - 1 < doItSprites.Length) {
@@ -45,9 +45,9 @@ public class QuestListing : MonoBehaviour {
 
     // Ticks and an "n/m" label appear only for multi-part tasks, e.g. 1 of 3 done shows "1/3" with
     // one tick.
-    if (questCompleteCount > 1) {
+    if (partCount > 1) {
       for (int i = 0; i < tickObj.Length; i++) {
-        if (i < questCompleteCount) {
+        if (i < partCount) {
           questProgressionObj[i].SetActive(true);
         }
 
@@ -59,7 +59,7 @@ public class QuestListing : MonoBehaviour {
       }
 
       questProgressionText.gameObject.SetActive(true);
-      questProgressionText.text = string.Format("{0}/{1}", questRef.completed, questCompleteCount);
+      questProgressionText.text = string.Format("{0}/{1}", questRef.completed, partCount);
     }
   }
 

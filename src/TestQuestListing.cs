@@ -42,9 +42,9 @@ public class TestQuestListing : MonoBehaviour
 
             questRef.completed++;
             DB_Task.Instance.SaveTaskState();
-            int levelCount = questRef.starCosts.Length;
-            string triggerDialogueLvl = questRef.id + ((levelCount != 1) ? "_" + questRef.completed : string.Empty);
-            C_CutScene.Instance.StartCutScene(triggerDialogueLvl);
+            int partCount = questRef.starCosts.Length;
+            string cutSceneId = questRef.id + ((partCount != 1) ? "_" + questRef.completed : string.Empty);
+            C_CutScene.Instance.StartCutScene(cutSceneId);
         }
     }
 }

@@ -98,13 +98,13 @@ public class UIGradient : BaseMeshEffect
                             }
                         }
 
-                        float invHeight = 1f / (highest - lowest);
+                        float invWidth = 1f / (highest - lowest);
                         for (int i = nCount - 1; i >= 0; --i)
                         {
                             UIVertex uiVertex = list[i];
                             // Left gets StartColor, right EndColor, with t measured along x as in
                             // the vertical case.
-                            uiVertex.color = Color32.Lerp(StartColor, EndColor, (uiVertex.position.x - lowest) * invHeight - Offset);
+                            uiVertex.color = Color32.Lerp(StartColor, EndColor, (uiVertex.position.x - lowest) * invWidth - Offset);
                             list[i] = uiVertex;
                         }
                     }

@@ -148,8 +148,8 @@ public class UnlockableItem : MonoBehaviour
 
     public void Initialise()
     {
-        C_SaveData everLove = C_SaveData.Instance;
-        if (everLove == null)
+        C_SaveData saveData = C_SaveData.Instance;
+        if (saveData == null)
         {
             Debug.LogError("No C_SaveData instance found.");
             return;
@@ -159,8 +159,8 @@ public class UnlockableItem : MonoBehaviour
         for (int i = 0; i < sets.Count; i++)
         {
             Set set = sets[i];
-            set.investedStar = everLove.GetItemInvestedStar(id, i);
-            int appearanceIndex = everLove.GetItemAppearanceIndex(id, i);
+            set.investedStar = saveData.GetItemInvestedStar(id, i);
+            int appearanceIndex = saveData.GetItemAppearanceIndex(id, i);
 
             // A negative index keeps the default look.
             if (appearanceIndex >= 0)
