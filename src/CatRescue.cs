@@ -150,8 +150,6 @@ public class CatRescue : MonoBehaviour
                         {
                             isActive = true;
 
-                            TimeSpan timeSpan = (DateTime.Now + TimeSpan.FromDays(eventDuration)) - DateTime.Now;
-
                             endDate = DateTime.Now + TimeSpan.FromDays(eventDuration);
                             PlayerPrefs.SetString("CATRESCUE_ENDDATE", endDate.ToString(CultureInfo.InvariantCulture));
                             // The next-start date is the event length plus the cooldown, both
@@ -183,8 +181,6 @@ public class CatRescue : MonoBehaviour
                             if (DateTime.Today.DayOfWeek == DayOfWeek.Friday || DateTime.Today.DayOfWeek == DayOfWeek.Saturday || DateTime.Today.DayOfWeek == DayOfWeek.Sunday)
                             {
                                 isActive = true;
-
-                                TimeSpan timeSpan = (DateTime.Now + TimeSpan.FromDays(eventDuration)) - DateTime.Now;
 
                                 endDate = DateTime.Now + TimeSpan.FromDays(eventDuration);
                                 PlayerPrefs.SetString("CATRESCUE_ENDDATE", endDate.ToString(CultureInfo.InvariantCulture));

@@ -513,14 +513,13 @@ public class CatRescueWinningPanel : MonoBehaviour
     {
         float i = 0;
         float rate = 1 / _lerpDuration;
-        Image image = _image;
 
         // i passes 1 on the last frame, and SmoothStep clamps it so the final value is reached. A
         // zero duration makes rate infinite, so the loop finishes in one frame.
         while (i < 1)
         {
             i += Time.deltaTime * rate;
-            image.fillAmount = Mathf.Lerp(_ori, _final, Mathf.SmoothStep(0, 1, i));
+            _image.fillAmount = Mathf.Lerp(_ori, _final, Mathf.SmoothStep(0, 1, i));
             yield return null;
         }
     }
@@ -529,7 +528,6 @@ public class CatRescueWinningPanel : MonoBehaviour
     {
         float i = 0;
         float rate = 1 / _lerpDuration;
-        Text text = _text;
         float value = 0f;
 
         while (i < 1)
@@ -537,7 +535,7 @@ public class CatRescueWinningPanel : MonoBehaviour
             i += Time.deltaTime * rate;
             value = Mathf.Lerp(_ori, _final, Mathf.SmoothStep(0, 1, i));
             // The "0" format rounds to a whole number, so fractional lerp values never show.
-            text.text = value.ToString("0");
+            _text.text = value.ToString("0");
             yield return null;
         }
     }

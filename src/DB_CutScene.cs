@@ -888,23 +888,17 @@ public class DB_CutScene : MonoBehaviour
     private GameObject GetCharacter(string _name)
     {
         // Returns the first character whose name matches exactly, or null.
-        GameObject obj = characters.Find(x => x.name == _name);
-
-        return obj;
+        return characters.Find(x => x.name == _name);
     }
 
     private AnimationClip GetAnimationClip(string _name)
     {
-        AnimationClip obj = animationClips.Find(x => x.name == _name);
-
-        return obj;
+        return animationClips.Find(x => x.name == _name);
     }
 
     private AudioClip GetAudioClip(string _name)
     {
-        AudioClip obj = audioClips.Find(x => x.name == _name);
-
-        return obj;
+        return audioClips.Find(x => x.name == _name);
     }
 
     /// <summary>

@@ -65,8 +65,8 @@ public class S_Audio : MonoBehaviour
         musicValue = PlayerPrefs.GetInt ("MUSIC_MUTE", 0);
         sfxValue = PlayerPrefs.GetInt ("SOUND_MUTE", 0);
 
-        isMusicMute = musicValue == 1 ? true : false;
-        isSfxMute = sfxValue == 1 ? true : false;
+        isMusicMute = musicValue == 1;
+        isSfxMute = sfxValue == 1;
 
         music.volume = musicVolume;
         sfx.volume = sfxVolume;

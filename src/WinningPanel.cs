@@ -827,7 +827,7 @@ public class WinningPanel : MonoBehaviour
         // level number.
         needDoLevelBonus = DB_LevelReward.Instance.levelRewards.Any(x => x.level == LevelDesign.selected.number);
         // Bobby is hidden on level 1 only.
-        bobbyChar.SetActive(LevelDesign.selected.number > 1 ? true : false);
+        bobbyChar.SetActive(LevelDesign.selected.number > 1);
 
         winningPanelObj.SetActive(true);
         backgroundAnim.Play("Appear", 0, 0f);
@@ -1041,14 +1041,13 @@ public class WinningPanel : MonoBehaviour
     {
         float i = 0.0f;
         float rate = 1.0f / _lerpDuration;
-        Image bar = _image;
 
         // i passes 1 in the last frame and SmoothStep clamps it, so the last written value is
         // exactly the target.
         while (i < 1.0f)
         {
             i += Time.deltaTime * rate;
-            bar.fillAmount = Mathf.Lerp(_ori, _final, Mathf.SmoothStep(0.0f, 1.0f, i));
+            _image.fillAmount = Mathf.Lerp(_ori, _final, Mathf.SmoothStep(0.0f, 1.0f, i));
             yield return null;
         }
     }
@@ -1057,7 +1056,6 @@ public class WinningPanel : MonoBehaviour
     {
         float i = 0.0f;
         float rate = 1.0f / _lerpDuration;
-        Text text = _text;
         float value = 0f;
 
         while (i < 1.0f)
@@ -1066,7 +1064,7 @@ public class WinningPanel : MonoBehaviour
             value = Mathf.Lerp(_ori, _final, Mathf.SmoothStep(0.0f, 1.0f, i));
             // Formats to whole coins; callers set the exact final text afterwards where it
             // matters.
-            text.text = value.ToString("0");
+            _text.text = value.ToString("0");
             yield return null;
         }
     }
